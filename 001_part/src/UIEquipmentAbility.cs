@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Greys out an ability while its item has no charges, showing the turns left until the next
+/// charge.
+/// </summary>
+public class UIEquipmentAbility : MonoBehaviour
+{		
+	UIImageButton imageButton;
+	UISprite background;
+	UISprite icon;
+	UILabel cooldownLabel;
+	
+	void Init()
+	{
+		imageButton = GetComponent<UIImageButton>();
+		background = transform.Find("BackgroundSprite").GetComponent<UISprite>();
+		icon = transform.Find("IconSprite").GetComponent<UISprite>();
+		cooldownLabel = transform.Find("Label").GetComponent<UILabel>();
+	}
+	
+	void UpdateAbility(ItemInstance item)
+	{
+		if(item.currentCharges == 0) {
+			background.spriteName = imageButton.disabledSprite;
+			background.alpha = 0.5f;
+			icon.alpha = 0.5f;
+			cooldownLabel.text = item.turnsTilCharge.ToString();
+			cooldownLabel.enabled = true;
+			// Disabling the collider stops clicks and hover on the greyed button until a charge
+			// returns.
+			collider.enabled = false;
+		}
+		else{
+			if(background == null) { Debug.Log("Background is null"); }
+			if(imageButton == null) { Debug.Log("ImageButton is null"); }
+			background.spriteName = imageButton.normalSprite;
+			background.alpha = 1f;
+			icon.alpha = 1f;
+			cooldownLabel.enabled = false;
+			collider.enabled = true;
+		}
+	}
+	
+}
