@@ -2,7 +2,6 @@ using UnityEngine;
 
 using System;
 using System.IO;
-using Environment = System.Environment;
 
 /// <summary>
 /// Developer debug menu drawn with immediate-mode GUI; it only draws when debug is set and the
@@ -65,7 +64,7 @@ public class CheatManager : MonoBehaviour {
 				// reloading the hub.
 				if(GUILayout.Button("RESET CHARACTER", GUILayout.MinWidth(100), GUILayout.MinHeight(30))) {			
 					
-					string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Shattered Planet";
+					string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Shattered Planet";
 					string[] tmpFiles = Directory.GetFiles(path);
 					foreach (string tmpFile in tmpFiles)
 					{

@@ -66,7 +66,7 @@ public class ClassData : ScriptableObject {
 		// One save file per asset, named after the ScriptableObject.
 		string fileName = this.name + ".sav";
 
-		string path = Environment.GetFolderPath (System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + fileName;
+		string path = System.Environment.GetFolderPath (System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + fileName;
 
 		if (File.Exists (path)) {
 			string serializedData = sceneLoader.LoadFromFile (fileName);

@@ -725,7 +725,7 @@ public class DataLogManager : MonoBehaviour {
 		// The file check uses the Personal folder path, but the read goes through
 		// SceneLoader.LoadDataLog with just the file name. Both must refer to the same file for a
 		// save to load.
-		string dataLogPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Shattered Planet/" + SaveFileName;
+		string dataLogPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + SaveFileName;
 		if(File.Exists(dataLogPath))
 		{
 			GameObject sceneLoader = GameObject.FindGameObjectWithTag("SceneLoader");

@@ -19,7 +19,7 @@ public class MetaGameData : MonoBehaviour {
 	/// No file means the current inventory is kept unchanged.
 	/// </summary>
 	public void LoadMetaInventory () {
-		string path = Environment.GetFolderPath (System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + metaGameDataFileName;
+		string path = System.Environment.GetFolderPath (System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + metaGameDataFileName;
 
 		if (File.Exists (path)) {
 			string serializedMetaInventory = sceneLoader.LoadMetaInventory(metaGameDataFileName);

@@ -147,7 +147,7 @@ public class ParallaxBackground : BasicBackground
 	void Update ()
     {
         // Offsets build up only while the hero is performing an action.
-        if(hero != null && hero.actionType != HeroInstance.ActionType.NONE)
+        if(hero != null && hero.actionType != HeroActionType.None)
         {
             newPos = transform.position;
             

@@ -534,7 +534,7 @@ public class SceneLoader : MonoBehaviour
 			{
 				// This assumes the blight just added lands at index 0 of groundEffects, so it is
 				// the only effect present at this point.
-				turnHandler.groundEffectManager.AddGroundEffect(null, Resources.Load("FX/Ground FX/blightGroundEffect") as GameObject , heroInstance.GetComponent<LocatableObject>().location);
+				turnHandler.groundEffectManager.AddGroundEffect(null, Resources.Load("FX/Ground FX/blightGroundEffect") as GameObject , heroInstance.GetComponent<LocatableObject>().location, 0);
 				//With this we ensure that no other blight of the depth of the blight that must've been instantiated by default is marked as origin 
 				//this will get preserved even if the default blight is removed because of the lowest-depth origin rule
 				((Blight)turnHandler.groundEffectManager.groundEffects[0]).isOrigin = true;

@@ -140,7 +140,7 @@ public class SettingsPanelHandler : MonoBehaviour
 		UIRootManager.CoverUIOpen = false;
 		// Deletes every file in the save folder, then all PlayerPrefs, then reloads from the load
 		// screen; a missing folder makes GetFiles throw before any prefs are cleared.
-		string[] files = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + "/Shattered Planet");
+		string[] files = Directory.GetFiles(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/Shattered Planet");
 		foreach (string path in files)
 		{
 			File.Delete(path);

@@ -1,0 +1,9 @@
+/// <summary>
+/// Mouse cursor pictures.
+/// </summary>
+public enum CursorIcons
+{
+	normal,
+	attack,
+	wait
+}

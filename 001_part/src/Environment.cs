@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of place a map is; picks the level background.
+/// </summary>
+public enum Environment
+{
+	Exterior,
+	Interior,
+	Clone
+}

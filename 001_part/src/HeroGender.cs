@@ -1,0 +1,9 @@
+/// <summary>
+/// Gender of a clone: male, female or neutral.
+/// </summary>
+public enum HeroGender
+{
+	m,
+	f,
+	n
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Kind of run a mission is.
+/// </summary>
+public enum MissionType
+{
+	Mission,
+	Survival,
+	DailyChallenge
+}

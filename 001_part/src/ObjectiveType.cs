@@ -1,0 +1,8 @@
+/// <summary>
+/// What a mission objective asks for.
+/// </summary>
+public enum ObjectiveType
+{
+	KillEnemy,
+	HoldItem
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Who an enemy's special attack targets.
+/// </summary>
+public enum TargetType
+{
+	Enemy,
+	Self
+}

@@ -1,0 +1,16 @@
+// Stand-in for the NGUI 2.x UI library: TweenScale, a tween of the object's local scale.
+using UnityEngine;
+
+/// <summary>
+/// Tweens this object's local scale between from and to.
+/// </summary>
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void Sample(float factor)
+	{
+		transform.localScale = Vector3.Lerp(from, to, factor);
+	}
+}

@@ -1,0 +1,52 @@
+// Stand-in for the game engine (UnityEngine): Mathf, float maths helpers.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float Rad2Deg = 57.29578f;
+
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int value) { return Math.Abs(value); }
+
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
+		public static float Clamp(float value, float min, float max)
+		{
+			if (value < min) return min;
+			if (value > max) return max;
+			return value;
+		}
+
+		public static int Clamp(int value, int min, int max)
+		{
+			if (value < min) return min;
+			if (value > max) return max;
+			return value;
+		}
+
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+		/// <summary>t is clamped to 0..1.</summary>
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+		/// <summary>Rounds half to even, as the engine does.</summary>
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+
+		/// <summary>Goes from 0 up to length and back down as t grows.</summary>
+		public static float PingPong(float t, float length)
+		{
+			float r = t - (float)Math.Floor(t / (length * 2f)) * length * 2f;
+			return length - Math.Abs(r - length);
+		}
+	}
+}

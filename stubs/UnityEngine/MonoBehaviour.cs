@@ -1,0 +1,54 @@
+// Stand-in for the game engine (UnityEngine): MonoBehaviour, the base of the game's scripts:
+// coroutines (by IEnumerator or by method name), Invoke. The engine calls its Awake, OnEnable,
+// Start, Update, LateUpdate, OnDisable and OnDestroy by name (see EngineCore).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool m_Awoken;
+		internal bool m_Live;		// OnEnable called and no OnDisable since
+		internal bool m_Started;
+		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return EngineCore.StartCoroutine(this, routine, null);
+		}
+
+		/// <summary>Starts the coroutine method of this name; StopCoroutine(name) can stop it.</summary>
+		public Coroutine StartCoroutine(string methodName)
+		{
+			return EngineCore.StartCoroutine(this, methodName, null, false);
+		}
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			return EngineCore.StartCoroutine(this, methodName, value, true);
+		}
+
+		/// <summary>Stops the coroutines of this behaviour that were started by this method name.</summary>
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in m_Coroutines.ToArray())
+			{
+				if (c.m_MethodName == methodName)
+					EngineCore.EndCoroutine(c);
+			}
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in m_Coroutines.ToArray())
+				EngineCore.EndCoroutine(c);
+		}
+
+		/// <summary>Calls the method of this name (no parameters) after time seconds of game time.</summary>
+		public void Invoke(string methodName, float time)
+		{
+			EngineCore.Invoke(this, methodName, time);
+		}
+	}
+}

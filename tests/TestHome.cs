@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Points HOME at a fresh temporary folder, so saves go there and never to the real home folder.
+/// </summary>
+public static class TestHome
+{
+	public static string Fresh()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		Directory.CreateDirectory(Path.Combine(home, ".config"));
+		System.Environment.SetEnvironmentVariable("HOME", home);
+		System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+		return home;
+	}
+
+	public static string SaveFolder(System.Environment.SpecialFolder folder)
+	{
+		string path = System.Environment.GetFolderPath(folder) + "/Shattered Planet";
+		Directory.CreateDirectory(path);
+		return path;
+	}
+}
