@@ -24,6 +24,7 @@ public static class Program
 		EngineHost.Echo = Console.WriteLine;
 		Scenes.Open(scene);
 		Scenes.RunUntilSettled(seconds);
+		Console.WriteLine("screen: " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full screen" : ""));
 		Console.WriteLine("errors: " + EngineHost.ErrorCount);
 		return EngineHost.ErrorCount == 0 ? 0 : 1;
 	}

@@ -11,7 +11,58 @@ public static class Scenes
 {
 	static readonly Dictionary<string, Action> table = new Dictionary<string, Action>
 	{
+		{ "boot", Boot },
+		{ "loadscreen", LoadScreen },
+		{ "hubloadscreen", HubLoadScreen },
+		// The title screen has no script in the repo: it opens empty.
+		{ "titlescreen", () => { } },
 	};
+
+	/// <summary>The two splash logos, the audio object (off until the boot switches it on) and the boot manager.</summary>
+	static void Boot()
+	{
+		GameObject secondLogo = new GameObject("FenlenoLogo");
+		secondLogo.SetActive(false);
+		GameObject firstLogo = new GameObject("GalroRel");
+		GameObject audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioInit"));
+		audio.name = "AudioInit";
+
+		BootStrapManager boot = Root<BootStrapManager>("BootStrapManager");
+		boot.fenlenoLogo = secondLogo;
+		boot.galroRel = firstLogo;
+		boot.audioInitPrefab = audio;
+		boot.gameObject.SetActive(true);
+	}
+
+	static void LoadScreen()
+	{
+		LevelLoader loader = Root<LevelLoader>("LevelLoader");
+		loader.levelName = "level";
+		loader.gameObject.SetActive(true);
+	}
+
+	static void HubLoadScreen()
+	{
+		HubLoadScreenHandler handler = Root<HubLoadScreenHandler>("HubLoadScreen");
+		handler.inventorPrefab = (GameObject)Resources.Load("UI/HubLoadScreenInventor");
+		handler.inventorParent = new GameObject("InventorParent").transform;
+		handler.gameObject.SetActive(true);
+
+		LevelLoader loader = Root<LevelLoader>("LevelLoader");
+		loader.levelName = "hubscene";
+		loader.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A root object, inactive, holding one component: the caller sets its inspector fields, then
+	/// switches it on, so Awake sees them as it does in a scene.
+	/// </summary>
+	static T Root<T>(string name) where T : Component
+	{
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		return root.AddComponent<T>();
+	}
 
 	/// <summary>Resets the engine and opens a scene by name.</summary>
 	public static void Open(string name)

@@ -48,6 +48,7 @@ public class BootStrapManager : MonoBehaviour {
 		if (!Directory.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/Shattered Planet/")) {
 			Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/Shattered Planet");
 		}
+		Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Shattered Planet");
 		
 		bootSaveData = new BootSaveData();
 		bootSaveData.Load();

@@ -139,7 +139,9 @@ public class UIFXHandler : MonoBehaviour
 			GameObject particle = (GameObject)Instantiate(prefab);
 			particle.transform.parent = transform;
 			particle.transform.localPosition = new Vector3(0f, 0f, flightZ);
-			particle.GetComponent<ScrapFXLogic>().destinationObject = counter;
+			ScrapFXLogic particleLogic = particle.GetComponent<ScrapFXLogic>();
+			particleLogic.destinationObject = counter;
+			particleLogic.enabled = true;
 			StartCoroutine(RemoveWhenLanded(particle));
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -37,7 +37,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The lifecycle methods a class has (parameterless, found by name).</summary>
-		sealed class Callbacks
+		internal sealed class Callbacks
 		{
 			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
 		}
@@ -54,7 +54,15 @@ namespace UnityEngine
 		{
 			if (oldTag == newTag)
 				return;
-			TagList(oldTag).Remove(go);
+			List<GameObject> old = TagList(oldTag);
+			for (int i = old.Count - 1; i >= 0; i--)	// from the end: new objects are retagged most
+			{
+				if (ReferenceEquals(old[i], go))
+				{
+					old.RemoveAt(i);
+					break;
+				}
+			}
 			TagList(newTag).Add(go);
 		}
 
@@ -76,6 +84,7 @@ namespace UnityEngine
 
 		internal static void RegisterBehaviour(MonoBehaviour mb)
 		{
+			mb.m_Callbacks = CallbacksOf(mb.GetType());
 			s_Behaviours.Add(mb);
 			s_PendingStart.Add(mb);
 		}
@@ -330,10 +339,9 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
-				if (!mb.m_Live || !mb.m_Started || mb.m_Destroyed)
-					continue;
-				Callbacks cb = CallbacksOf(mb.GetType());
-				Call(mb, late ? cb.LateUpdate : cb.Update, null);
+				MethodInfo m = late ? mb.m_Callbacks.LateUpdate : mb.m_Callbacks.Update;
+				if (m != null && mb.m_Live && mb.m_Started && !mb.m_Destroyed)
+					Call(mb, m, null);
 			}
 		}
 
@@ -698,7 +706,7 @@ namespace UnityEngine
 					Awaken(mb);
 			}
 			if (!known)
-				Debug.LogError("Scene '" + name + "' couldn't be loaded: the host has no such scene.");
+				Debug.LogWarning("Scene '" + name + "' opens empty: the host does not build it.");
 			foreach (AsyncOperation op in pendingLoadOps)
 				op.m_IsDone = true;
 			pendingLoadOps.Clear();

@@ -11,8 +11,8 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 30f;
 
 		/// <summary>
-		/// Creates a scene's root objects by name; false = unknown scene (it opens empty, with an
-		/// error logged). Objects made while it runs get Awake / OnEnable after it returns, as a
+		/// Creates a scene's root objects by name; false = unknown scene (it opens empty, with a
+		/// warning logged). Objects made while it runs get Awake / OnEnable after it returns, as a
 		/// loaded scene's objects do, so their fields can be set first.
 		/// </summary>
 		public static Func<string, bool> SceneBuilder;

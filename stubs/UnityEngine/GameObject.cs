@@ -157,33 +157,11 @@ namespace UnityEngine
 			return t == null ? null : GetComponent(t);
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in m_Components)
-			{
-				if (c is T)
-					found.Add((T)(object)c);
-			}
-			return found.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
-		}
-
 		/// <summary>The first component of the type on this object or an active descendant (depth first).</summary>
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			Component[] all = GetComponentsInChildren(type, false);
-			return all.Length > 0 ? all[0] : null;
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -193,30 +171,15 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
+			List<Component> all = new List<Component>();
+			CollectComponents(this, includeInactive, all);
 			List<T> found = new List<T>();
-			foreach (Component c in ComponentsInChildren(includeInactive))
+			foreach (Component c in all)
 			{
 				if (c is T)
 					found.Add((T)(object)c);
 			}
 			return found.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return ComponentsInChildren(includeInactive).FindAll(c => type.IsInstanceOfType(c)).ToArray();
-		}
-
-		List<Component> ComponentsInChildren(bool includeInactive)
-		{
-			List<Component> found = new List<Component>();
-			CollectComponents(this, includeInactive, found);
-			return found;
 		}
 
 		static void CollectComponents(GameObject go, bool includeInactive, List<Component> found)

@@ -32,8 +32,6 @@ namespace UnityEngine
 		/// <summary>No touch screen: always none.</summary>
 		public static Touch[] touches { get { return new Touch[0]; } }
 
-		public static int touchCount { get { return 0; } }
-
 		internal static void PressKey(KeyCode key)
 		{
 			s_Held.Add(key);

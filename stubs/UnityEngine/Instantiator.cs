@@ -149,7 +149,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized)
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
 						continue;
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
 						list.Add(f);
@@ -183,7 +183,7 @@ namespace UnityEngine
 			else if (t.Namespace != null && t.Namespace.StartsWith("System"))
 				result = false;
 			else
-				result = (t.Attributes & TypeAttributes.Serializable) != 0;
+				result = t.IsDefined(typeof(SerializableAttribute), false);
 			s_Serializable[t] = result;
 			return result;
 		}

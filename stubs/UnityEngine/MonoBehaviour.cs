@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool m_Awoken;
 		internal bool m_Live;		// OnEnable called and no OnDisable since
 		internal bool m_Started;
+		internal EngineCore.Callbacks m_Callbacks;	// set when it joins the scene
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
 		public Coroutine StartCoroutine(IEnumerator routine)

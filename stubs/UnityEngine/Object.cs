@@ -1,16 +1,12 @@
 // Stand-in for the game engine (UnityEngine): Object, the base of every engine object (name,
 // destroyed objects equal to null, Instantiate, Destroy, DestroyImmediate, DontDestroyOnLoad).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public class Object
 	{
-		static int s_NextInstanceID;
-
 		string m_Name = "";
-		readonly int m_InstanceID = ++s_NextInstanceID;
 		internal bool m_Destroyed;
 		internal bool m_DestroyQueued;
 
@@ -22,8 +18,6 @@ namespace UnityEngine
 
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value; }
-
-		public int GetInstanceID() { return m_InstanceID; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
@@ -47,7 +41,7 @@ namespace UnityEngine
 			return other == null && this == null;
 		}
 
-		public override int GetHashCode() { return m_InstanceID; }
+		public override int GetHashCode() { return base.GetHashCode(); }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -86,31 +80,6 @@ namespace UnityEngine
 				go = ((Component)target).gameObject;
 			if (go != null)
 				go.m_DontDestroyOnLoad = true;
-		}
-
-		/// <summary>The first component of the type on an active scene object, or null.</summary>
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] found = FindObjectsOfType(type);
-			return found.Length > 0 ? found[0] : null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> found = new List<Object>();
-			foreach (GameObject go in EngineCore.sceneObjects)
-			{
-				if (go.m_Destroyed || !go.activeInHierarchy)
-					continue;
-				if (type.IsInstanceOfType(go))
-					found.Add(go);
-				foreach (Component c in go.m_Components)
-				{
-					if (type.IsInstanceOfType(c))
-						found.Add(c);
-				}
-			}
-			return found.ToArray();
 		}
 	}
 }

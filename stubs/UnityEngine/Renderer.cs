@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		public Material sharedMaterial;
 
-		/// <summary>This renderer's own copy of the shared material, made on first use.</summary>
+		/// <summary>This renderer's own copy of the shared material ("name (Instance)"), made on first use.</summary>
 		public Material material
 		{
 			get
@@ -24,6 +24,7 @@ namespace UnityEngine
 				if (sharedMaterial != null && !ReferenceEquals(sharedMaterial, m_Owned))
 				{
 					m_Owned = new Material(sharedMaterial);
+					m_Owned.name = sharedMaterial.name + " (Instance)";
 					sharedMaterial = m_Owned;
 				}
 				return sharedMaterial;

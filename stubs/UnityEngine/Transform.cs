@@ -50,11 +50,6 @@ namespace UnityEngine
 				EngineCore.ActiveChanged(m_GameObject, wasActive);
 		}
 
-		public Transform root
-		{
-			get { return m_Parent == null ? this : m_Parent.root; }
-		}
-
 		public int childCount { get { return m_Children.Count; } }
 
 		public Transform GetChild(int index) { return m_Children[index]; }
@@ -127,12 +122,6 @@ namespace UnityEngine
 		{
 			get { return m_Parent == null ? m_LocalRotation : Multiply(m_Parent.rotation, m_LocalRotation); }
 			set { m_LocalRotation = m_Parent == null ? value : Multiply(Inverse(m_Parent.rotation), value); }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return ToEuler(rotation); }
-			set { rotation = FromEuler(value); }
 		}
 
 		public Vector3 lossyScale
