@@ -14,6 +14,8 @@ public static class Scenes
 		{ "boot", Boot },
 		{ "loadscreen", LoadScreen },
 		{ "hubloadscreen", HubLoadScreen },
+		{ "level", () => Level(null) },
+		{ "tutoriallevel", () => Level((TextAsset)Resources.Load("Levels/TutorialMap")) },
 		// The title screen has no script in the repo: it opens empty.
 		{ "titlescreen", () => { } },
 	};
@@ -51,6 +53,35 @@ public static class Scenes
 		LevelLoader loader = Root<LevelLoader>("LevelLoader");
 		loader.levelName = "hubscene";
 		loader.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A level: the resource cache, the audio object, the SceneLoader (tagged, with its map generator)
+	/// and the meta inventory. With a map file the level is read from it; without, it is generated.
+	/// </summary>
+	static void Level(TextAsset mapFile)
+	{
+		Root<ResourceCache>("ResourceCache").gameObject.SetActive(true);
+		GameObject audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioInit"));
+		audio.name = "AudioInit";
+		audio.SetActive(true);
+
+		SceneLoader loader = Root<SceneLoader>("SceneLoader");
+		loader.gameObject.tag = "SceneLoader";
+		loader.mapGenerator = loader.gameObject.AddComponent<MapGenerator>();
+		loader.loadPath = string.Empty;
+		loader.HubMapFile = mapFile;
+		loader.themeSelector = (MapThemeSelector)Resources.Load("Map/Themes/ThemeSelector");
+		loader.NPCShopLootTable = (LootTable)Resources.Load("LootTables/NPCShopLootTable");
+		loader.MysteryItemLootTable = (LootTable)Resources.Load("LootTables/MysteryItemLootTable");
+		loader.ItemSpriteTable = (ItemSpriteTable)Resources.Load("Items/ItemSpriteTable");
+		loader.BackgroundHandler = (BackgroundHandler)Resources.Load("Backgrounds/BackgroundHandler");
+		loader.gameObject.SetActive(true);
+
+		MetaGameData meta = Root<MetaGameData>("MetaGameData");
+		meta.gameObject.tag = "MetaGameData";
+		meta.metaInventory = new List<ItemInstance>();
+		meta.gameObject.SetActive(true);
 	}
 
 	/// <summary>
