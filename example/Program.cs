@@ -17,10 +17,18 @@ public static class Program
 
 		string home = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(Path.Combine(home, ".config"));
+		// SpecialFolder.Personal is $HOME/Documents, and it reads as "" while that folder is missing.
+		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		System.Environment.SetEnvironmentVariable("HOME", home);
 		System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
 		Console.WriteLine("HOME=" + home);
 
+		// A scene past the boot finds the save folders the boot makes.
+		if (scene != "boot")
+		{
+			Directory.CreateDirectory(Path.Combine(home, ".config", "Shattered Planet"));
+			Directory.CreateDirectory(Path.Combine(home, "Documents", "Shattered Planet"));
+		}
 		EngineHost.Echo = Console.WriteLine;
 		Scenes.Open(scene);
 		Scenes.RunUntilSettled(seconds);

@@ -71,7 +71,7 @@ public static class Scenes
 		loader.mapGenerator = loader.gameObject.AddComponent<MapGenerator>();
 		loader.loadPath = string.Empty;
 		loader.HubMapFile = mapFile;
-		loader.themeSelector = (MapThemeSelector)Resources.Load("Map/Themes/ThemeSelector");
+		loader.themeSelector = (MapThemeSelector)Resources.Load("Map/ThemeSelector");
 		loader.NPCShopLootTable = (LootTable)Resources.Load("LootTables/NPCShopLootTable");
 		loader.MysteryItemLootTable = (LootTable)Resources.Load("LootTables/MysteryItemLootTable");
 		loader.ItemSpriteTable = (ItemSpriteTable)Resources.Load("Items/ItemSpriteTable");
