@@ -14,6 +14,7 @@ public static class TestHome
 		string home = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(home);
 		Directory.CreateDirectory(Path.Combine(home, ".config"));
+		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		System.Environment.SetEnvironmentVariable("HOME", home);
 		System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
 		return home;

@@ -202,12 +202,13 @@ public class MovingObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drops the rest of the path and, unless a step is under way, stands idle.
+	/// Drops the rest of the path and, unless a step is under way, stands idle once the rig is built
+	/// (a hero hurt on its start tile is stopped before its Start builds the rig).
 	/// </summary>
 	public void Stop()
 	{
 		ClearPath();
-		if (!isMoving)
+		if (!isMoving && GetComponentInChildren<SmoothMoves.BoneAnimation>() != null)
 		{
 			GetComponent<BaseAnimManager>().PlayIdleAnimation();
 		}
