@@ -16,8 +16,11 @@ public static class Scenes
 		{ "hubloadscreen", HubLoadScreen },
 		{ "level", () => Level(null) },
 		{ "tutoriallevel", () => Level((TextAsset)Resources.Load("Levels/TutorialMap")) },
+		{ "hubscene", () => Level((TextAsset)Resources.Load("Levels/HubMap"), true) },
 		// The title screen has no script in the repo: it opens empty.
 		{ "titlescreen", () => { } },
+		// No script in the repo names this scene: the title screen (not in the repo) opens it.
+		{ "credits", Credits },
 	};
 
 	/// <summary>The two splash logos, the audio object (off until the boot switches it on) and the boot manager.</summary>
@@ -55,11 +58,23 @@ public static class Scenes
 		loader.gameObject.SetActive(true);
 	}
 
+	/// <summary>The credits: the audio object and the scrolling credits screen.</summary>
+	static void Credits()
+	{
+		// The engine finds the prefabs' script types among the loaded assemblies: load the game's first.
+		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(CreditsScreenManager).TypeHandle);
+		GameObject audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioInit"));
+		audio.name = "AudioInit";
+		audio.SetActive(true);
+		UnityEngine.Object.Instantiate(Resources.Load("UI/CreditsScreen"));
+	}
+
 	/// <summary>
 	/// A level: the resource cache, the audio object, the SceneLoader (tagged, with its map generator)
 	/// and the meta inventory. With a map file the level is read from it; without, it is generated.
+	/// The hub is a level read from its map file with HUBMap set.
 	/// </summary>
-	static void Level(TextAsset mapFile)
+	static void Level(TextAsset mapFile, bool hubMap = false)
 	{
 		Root<ResourceCache>("ResourceCache").gameObject.SetActive(true);
 		GameObject audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioInit"));
@@ -71,6 +86,7 @@ public static class Scenes
 		loader.mapGenerator = loader.gameObject.AddComponent<MapGenerator>();
 		loader.loadPath = string.Empty;
 		loader.HubMapFile = mapFile;
+		loader.HUBMap = hubMap;
 		loader.themeSelector = (MapThemeSelector)Resources.Load("Map/ThemeSelector");
 		loader.NPCShopLootTable = (LootTable)Resources.Load("LootTables/NPCShopLootTable");
 		loader.MysteryItemLootTable = (LootTable)Resources.Load("LootTables/MysteryItemLootTable");

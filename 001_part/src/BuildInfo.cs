@@ -1,7 +1,8 @@
 /// <summary>
-/// Facts about this build. A release build has no cheat menu.
+/// Facts about this build. A release build has no cheat menu; a development build (or a test)
+/// sets isReleaseBuild to false before the level starts.
 /// </summary>
 public static class BuildInfo
 {
-	public const bool isReleaseBuild = true;
+	public static bool isReleaseBuild = true;
 }

@@ -190,8 +190,6 @@ public class DataLogManager : MonoBehaviour {
 			return;
 		}
 		
-		// The loop is bounded by three limits because ResearchLevel can return
-		// researchLevels.Count + 1 once every level is reached.
 		for(int i = 1; i <= currentLevel && i <= instance.rewards.Count && i <= researchLevels.Count; i++)
 		{
 			if(instance.rewards[i-1].rewardType != DataLogRewardType.Item)
@@ -229,7 +227,7 @@ public class DataLogManager : MonoBehaviour {
 	/// <summary>
 	/// Returns how many thresholds have been met, found as the index of the first unmet one. With
 	/// thresholds 10 and 25: 0 entries gives 0, 12 gives 1, and 24 gives 1. Once all thresholds are
-	/// met, it returns Count + 1 rather than Count.
+	/// met, it returns Count.
 	/// </summary>
 	public static int ResearchLevel()
 	{
@@ -243,7 +241,7 @@ public class DataLogManager : MonoBehaviour {
 			}
 		}
 		
-		return researchLevels.Count + 1;
+		return researchLevels.Count;
 	}
 	
 	/// <summary>

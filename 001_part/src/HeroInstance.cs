@@ -970,6 +970,7 @@ public class HeroInstance : BaseCharacterInstance
     {
         
         baseTypeMask = typeMask;
+        locatableObj = GetComponent<LocatableObject>();
 		uiListeners = new List<GameObject>();
         selectedItem = null;
     }
@@ -2320,8 +2321,9 @@ public class HeroInstance : BaseCharacterInstance
         else
         {
             // The XP setter always stores zero, so through the shown code this ratio only ever
-            // sees xp == 0.
-            return ((xp - levelUp[level - 2]) / (float)(levelUp[level] - levelUp[level - 1]));
+            // sees xp == 0. Levels past the table's end read its last step.
+            int step = Mathf.Min(level, levelUp.Count - 1);
+            return ((xp - levelUp[step - 2]) / (float)(levelUp[step] - levelUp[step - 1]));
         }
     }
 

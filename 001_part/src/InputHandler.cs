@@ -6,7 +6,8 @@ using UnityEngine;
 /// Update converts a left mouse press at Input.mousePosition, seen through the tk2dCamera on this
 /// object or a child (its position is the screen's lower-left corner), and the host may call it
 /// directly. A click on an enemy or the follower goes to that character's OnClicked, on a placeable
-/// to the placeable's OnClicked, on the hero's own tile it waits a turn, on any other tile it walks
+/// to the placeable's OnClicked (also the one the hero stands on, such as a teleporter), on the
+/// hero's own tile otherwise it waits a turn, on any other tile it walks
 /// there, and off the map it asks the hero about the edge; every order but the edge then advances
 /// the turn. While an item is selected, the first click on a tile of the target overlay highlights
 /// it, a click on the highlighted tile uses the item (or its ability) on whoever stands there, or
@@ -113,7 +114,8 @@ public class InputHandler : MonoBehaviour
 
 		bool hidden = map.fog != null && map.fog.IsTotallyFoggedAtCoordinate(coord);
 		EnemyInstance enemy = hidden ? null : CharacterAt(coord);
-		if(coord == heroInstance.GetComponent<LocatableObject>().location)
+		bool placeable = !hidden && tile.placeableObjectInstance != null;
+		if(coord == heroInstance.GetComponent<LocatableObject>().location && !placeable)
 		{
 			heroInstance.SetMoveAction(coord);
 		}
@@ -121,7 +123,7 @@ public class InputHandler : MonoBehaviour
 		{
 			enemy.OnClicked(heroInstance);
 		}
-		else if(!hidden && tile.placeableObjectInstance != null)
+		else if(placeable)
 		{
 			tile.placeableObjectInstance.OnClicked(heroInstance);
 		}

@@ -25,10 +25,7 @@ public class LootTable : ScriptableObject
 			totalWeights += element.weight;
 		}
 		
-		// Next excludes its upper bound, so the roll is in [1, totalWeights - 1]; example: weights
-		// 3 and 1 give 1..3, so the last element is never chosen. A total of zero makes Next
-		// throw.
-		int rndNum = rnd.Next(1, totalWeights);
+		int rndNum = rnd.Next(1, totalWeights + 1);
 		
 		// Find where we should start dropping
 		List<ItemInstance> tmpList = new List<ItemInstance>();

@@ -98,7 +98,7 @@ public class NewDataEntryBannerAnimation : MonoBehaviour {
                 progressBar.sliderValue = progMax;
                 // A full bar means a level-up. The text shows the rewards caption in place of the
                 // entry count.
-                if (progressBar.sliderValue == 1)
+                if (progressBar.sliderValue == 1 && justLeveledUpResearch)
                 {
                     progressTotal.text = Localization.instance.Get("missioninfo_rewards") + "!";
                     justLeveledUpResearch = true;
@@ -212,9 +212,10 @@ public class NewDataEntryBannerAnimation : MonoBehaviour {
     {
         progMax = DataLogManager.PercentageToNextLevel(DataLogManager.countDiscoveredEntries());
         // 0 after a new entry means the level just wrapped, so it is shown as a full bar. A full
-        // bar sets justLeveledUpResearch, which the banner later uses to grant the reward.
+        // bar that was not already full before this entry (past the last level) sets
+        // justLeveledUpResearch, which the banner later uses to grant the reward.
         if (progMax == 0) progMax = 1;
-        if (progMax == 1)
+        if (progMax == 1 && DataLogManager.PercentageToNextLevel(DataLogManager.countDiscoveredEntries() - 1) < 1)
         {
             justLeveledUpResearch = true;
             AudioManager.TriggerEvent("Play_StingerNice");

@@ -102,7 +102,10 @@ public class ShopPanelManager : MonoBehaviour {
             mysteryItem = null;
 
             SetupShop(isCrystalShop);
-            hero.GekkoCredits--;
+            if (isGekkoEventShop)
+                hero.GekkoCredits--;
+            else
+                hero.Crystal--;
 
             hero.OnHeroChanged();
             GameObject.FindGameObjectWithTag("SceneLoader").SendMessage("SaveGlobalData", SendMessageOptions.DontRequireReceiver);

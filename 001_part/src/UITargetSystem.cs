@@ -30,6 +30,7 @@ public class UITargetSystem : MonoBehaviour {
 	public void AddTargetOverlay(ItemData item){
 		float targetRange = item.maxRange + item.bonusRange;
 		MapInstance map= GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
+		hero = GameObject.FindGameObjectWithTag("Hero");
 		MapCoordinate heroCoord = hero.GetComponent<LocatableObject>().location;
 		MapCoordinate coord;
 		TileInstance tile = null;

@@ -26,9 +26,10 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>The host decides when the run ends, so quitting does nothing.</summary>
+		/// <summary>The host decides when the run ends, so quitting only writes "[quit]" to the log.</summary>
 		public static void Quit()
 		{
+			Debug.Write("[quit]");
 		}
 
 		public static NetworkReachability internetReachability

@@ -1,5 +1,5 @@
 // Stand-in for the game engine (UnityEngine): the engine's inner loop (not engine API): the scene's
-// objects and behaviours, the lifecycle calls (Awake, OnEnable, Start, Update, LateUpdate,
+// objects and behaviours, the lifecycle calls (Awake, OnEnable, Start, Update, LateUpdate, OnGUI,
 // OnDisable, OnDestroy), messages, coroutines, Invoke, end-of-frame destroys and scene loads.
 // Methods are found by name over a class and its bases (public or not) and cached per type.
 using System;
@@ -39,7 +39,7 @@ namespace UnityEngine
 		/// <summary>The lifecycle methods a class has (parameterless, found by name).</summary>
 		internal sealed class Callbacks
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
+			public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
 		}
 
 		// --- registries ---
@@ -182,6 +182,7 @@ namespace UnityEngine
 					Start = Parameterless(type, "Start"),
 					Update = Parameterless(type, "Update"),
 					LateUpdate = Parameterless(type, "LateUpdate"),
+					OnGUI = Parameterless(type, "OnGUI"),
 					OnDisable = Parameterless(type, "OnDisable"),
 					OnDestroy = Parameterless(type, "OnDestroy")
 				};
@@ -340,6 +341,17 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				MethodInfo m = late ? mb.m_Callbacks.LateUpdate : mb.m_Callbacks.Update;
+				if (m != null && mb.m_Live && mb.m_Started && !mb.m_Destroyed)
+					Call(mb, m, null);
+			}
+		}
+
+		/// <summary>OnGUI, once a frame after LateUpdate, on every live behaviour that has it.</summary>
+		static void GUIPhase()
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				MethodInfo m = mb.m_Callbacks.OnGUI;
 				if (m != null && mb.m_Live && mb.m_Started && !mb.m_Destroyed)
 					Call(mb, m, null);
 			}
@@ -723,6 +735,7 @@ namespace UnityEngine
 			CoroutinePhase();
 			InvokePhase();
 			UpdatePhase(true);
+			GUIPhase();
 			DestroyPhase();
 			LoadPending();
 			Compact();

@@ -93,9 +93,14 @@ namespace UnityEngine
 		/// <summary>Sets Input.mousePosition and button 0; GetMouseButtonDown is true the next frame when it goes down.</summary>
 		public static void SetMouse(Vector3 position, bool buttonHeld) { Input.SetMouse(position, buttonHeld); }
 
-		/// <summary>A click as the UI library delivers it, now: OnPress(true), OnPress(false), OnClick.</summary>
+		/// <summary>
+		/// A click as the UI library delivers it, now: OnPress(true), OnPress(false), OnClick. Like the
+		/// UI camera's ray, it misses an inactive object and one whose collider is switched off.
+		/// </summary>
 		public static void Click(GameObject target)
 		{
+			if (!Reachable(target))
+				return;
 			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -104,7 +109,15 @@ namespace UnityEngine
 		/// <summary>The pointer moving over (true) or off (false) the object: OnHover(over).</summary>
 		public static void Hover(GameObject target, bool over)
 		{
+			if (!Reachable(target))
+				return;
 			target.SendMessage("OnHover", over, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static bool Reachable(GameObject target)
+		{
+			Collider collider = target.GetComponent<Collider>();
+			return target.activeInHierarchy && (collider == null || collider.enabled);
 		}
 	}
 }
