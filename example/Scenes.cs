@@ -61,8 +61,6 @@ public static class Scenes
 	/// <summary>The credits: the audio object and the scrolling credits screen.</summary>
 	static void Credits()
 	{
-		// The engine finds the prefabs' script types among the loaded assemblies: load the game's first.
-		System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(CreditsScreenManager).TypeHandle);
 		GameObject audio = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Audio/AudioInit"));
 		audio.name = "AudioInit";
 		audio.SetActive(true);

@@ -10,19 +10,15 @@ public class DataLogMissionTests
 	/// <summary>A fresh home past the tutorial whose boot save names the mission; returns the Personal save folder.</summary>
 	static string BootedHome(string missionIndex, string lastLogin, int dailyCompleted)
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
+		string saves = TestHome.PastTutorial(missionIndex);
 		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = missionIndex;
+		save.Load();
 		save.lastLocalLogin = lastLogin;
 		save.dailyChallengeCompleted = dailyCompleted;
 		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
 		NewDataEntryBannerAnimation.justLeveledUpResearch = false;
 		PlaceablesManager.Placeables.Clear();
-		return TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
+		return saves;
 	}
 
 	static HeroInstance Hero()
@@ -171,7 +167,7 @@ public class DataLogMissionTests
 
 		BootSaveData save = new BootSaveData();
 		save.Load();
-		Assert.Equal("mission_daily", save.currentMissionIndex);
+		Assert.Equal("Mission_Daily", save.currentMissionIndex);
 		Assert.Equal(1, save.dailyChallengeCompleted);
 		Assert.Equal(DateTime.Today.ToString(), save.lastLocalLogin);
 		Assert.Equal("item_grenade", hero.inventory[0].itemData.refID);
@@ -202,7 +198,7 @@ public class DataLogMissionTests
 	[Fact]
 	public void AFinishedDailyChallengeAwardsCrystalsAMedalAndItsKitAndReturnsToTheHub()
 	{
-		string saves = BootedHome("mission_daily", DateTime.Today.ToString(), 1);
+		string saves = BootedHome("Mission_Daily", DateTime.Today.ToString(), 1);
 		// A run of the daily challenge saved at its last depth.
 		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 10, health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
 		Scenes.Open("level");

@@ -9,19 +9,12 @@ public class HeroPanelTests
 	/// <summary>A fresh home past the tutorial (as LevelTests), release build, no menu; returns the save folder.</summary>
 	static string BootedHome()
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = string.Empty;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		string saves = TestHome.PastTutorial();
 		BuildInfo.isReleaseBuild = true;
 		CheatManager.MenuOpen = false;
 		GUILayout.PressedButton = null;
 		FlurryReporter.LoggedEvents.Clear();
-		return TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
+		return saves;
 	}
 
 	static HeroInstance OpenLevel()

@@ -8,15 +8,7 @@ public class HubShopTests
 	/// <summary>A fresh home with a boot save past the tutorial.</summary>
 	static void BootedHome()
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = string.Empty;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		TestHome.PastTutorial();
 	}
 
 	static string Errors()

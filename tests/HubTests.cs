@@ -12,15 +12,8 @@ public class HubTests
 	/// </summary>
 	static string HomeWithHero(string hero)
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		string saves = TestHome.PastTutorial();
 		TutorialManagerLogic.instance = null;
-		string saves = TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
 		if (hero != null)
 			File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : " + hero + "}", "elephant"));
 		return saves;
@@ -151,14 +144,14 @@ public class HubTests
 		EngineHost.Click(kit.bottomTabs[0]);
 		EngineHost.Step();
 
-		// Take: one juice of the stored three joins the hero's juice; both are saved.
+		// Take: one juice of the stored three goes to the new hero's empty bag; both are saved.
 		ItemInstance juice = kit.itemList[0].itemStack;
-		int heroJuice = hero.inventory.Find(item => item.itemData.refID == "item_juice").amount;
+		Assert.Empty(hero.inventory);
 		EngineHost.Hover(kit.itemList[0].gameObject, true);
 		EngineHost.Click(kit.itemList[0].hoverMenu.buttons[0].gameObject);
 		EngineHost.Step();
 		Assert.Equal(2, juice.amount);
-		Assert.Equal(heroJuice + 1, hero.inventory.Find(item => item.itemData.refID == "item_juice").amount);
+		Assert.Equal(1, hero.inventory.Find(item => item.itemData.refID == "item_juice").amount);
 		Assert.Contains("item_juice, amount : 2", StringCipher.Decrypt(File.ReadAllText(metaSave), "elephant"));
 
 		// Recycle the blade (value 60): asked first, then 6 scrap and the blade leaves storage.

@@ -13,20 +13,14 @@ public class ItemEffectTests
 	/// <summary>A fresh home past the tutorial, the level opened and settled.</summary>
 	void OpenLevel()
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = string.Empty;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		TestHome.PastTutorial();
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
 		map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
 		input = hero.transform.Find("Map Camera").GetComponent<InputHandler>();
+		// The run's first bag: one juice.
+		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_juice"), amount = 1, currentCharges = 1 });
 	}
 
 	MapCoordinate HeroAt

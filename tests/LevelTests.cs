@@ -12,17 +12,12 @@ public class LevelTests
 	/// </summary>
 	static string BootedHome(string missionIndex, int dailySeed)
 	{
-		string home = TestHome.Fresh();
-		Directory.CreateDirectory(Path.Combine(home, "Documents"));
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
+		string saves = TestHome.PastTutorial(missionIndex);
 		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = missionIndex;
+		save.Load();
 		save.dailyChallengeSeed = dailySeed;
 		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
-		return TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
+		return saves;
 	}
 
 	[Fact]
@@ -65,7 +60,7 @@ public class LevelTests
 	[Fact]
 	public void ADailyChallengeTakesItsSeedFromTheBootSaveAndGivesTheSameMapTwice()
 	{
-		string saves = BootedHome("mission_daily", 5000);
+		string saves = BootedHome("Mission_Daily", 5000);
 		// A run of the daily challenge saved at depth 3.
 		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 3, health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
 

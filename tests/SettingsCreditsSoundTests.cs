@@ -15,21 +15,14 @@ public class SettingsCreditsSoundTests
 	/// </summary>
 	static string BootedHome()
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = string.Empty;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		string saves = TestHome.PastTutorial();
 		AudioManager.instance = null;
 		UIRootManager.CoverUIOpen = false;
 		SceneLoader.BlockKeyboardInput = false;
 		AkSoundEngine.PostedEvents.Clear();
 		AkSoundEngine.RTPCValues.Clear();
 		FlurryReporter.LoggedEvents.Clear();
-		return TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
+		return saves;
 	}
 
 	static void Press(KeyCode key)

@@ -20,6 +20,23 @@ public static class TestHome
 		return home;
 	}
 
+	/// <summary>
+	/// A fresh home past the tutorial: both save folders and a boot save naming the mission, with no
+	/// mission carried over from an earlier test. Returns the Personal save folder.
+	/// </summary>
+	public static string PastTutorial(string missionIndex = "")
+	{
+		Fresh();
+		SaveFolder(System.Environment.SpecialFolder.ApplicationData);
+		BootSaveData save = new BootSaveData();
+		save.finishedTutorial = 1;
+		save.finishedTutorialMap = 1;
+		save.currentMissionIndex = missionIndex;
+		save.Save();
+		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		return SaveFolder(System.Environment.SpecialFolder.Personal);
+	}
+
 	public static string SaveFolder(System.Environment.SpecialFolder folder)
 	{
 		string path = System.Environment.GetFolderPath(folder) + "/Shattered Planet";

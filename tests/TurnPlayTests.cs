@@ -15,16 +15,8 @@ public class TurnPlayTests
 	/// </summary>
 	static string OpenLevel(string scene, string heroSave = null)
 	{
-		TestHome.Fresh();
-		TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-		BootSaveData save = new BootSaveData();
-		save.finishedTutorial = 1;
-		save.finishedTutorialMap = 1;
-		save.currentMissionIndex = string.Empty;
-		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		string saves = TestHome.PastTutorial();
 		Time.timeScale = 1f;
-		string saves = TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
 		if (heroSave != null)
 			File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt(heroSave, "elephant"));
 		Scenes.Open(scene);

@@ -971,7 +971,10 @@ public class ShopPanelManager : MonoBehaviour {
         
         if (fixedItem.itemData != null && currentCreditBalance >= fixedItemCost) {
             
-            hero.Crystal -= fixedItemCost;
+            if (isGekkoEventShop)
+                hero.GekkoCredits -= fixedItemCost;
+            else
+                hero.Crystal -= fixedItemCost;
             bool goingToMetaGameData = false;
             int itemGraphicID = 0;
             // Unlike the random slots, the fixed item never stacks into a full inventory. With no

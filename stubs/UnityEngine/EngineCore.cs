@@ -117,6 +117,7 @@ namespace UnityEngine
 			Type found;
 			if (s_Types.TryGetValue(name, out found))
 				return found;
+			LoadScriptAssembly();
 			Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(CanHoldEngineObjects).ToArray();
 			foreach (Assembly a in assemblies)
 			{
@@ -130,6 +131,18 @@ namespace UnityEngine
 			if (found != null)
 				s_Types[name] = found;
 			return found;
+		}
+
+		static bool s_ScriptsLoaded;
+
+		/// <summary>The engine loads the game's scripts (assembly "Game") before it reads an asset naming them.</summary>
+		static void LoadScriptAssembly()
+		{
+			if (s_ScriptsLoaded)
+				return;
+			s_ScriptsLoaded = true;
+			try { Assembly.Load("Game"); }
+			catch (System.IO.IOException) { }
 		}
 
 		static bool CanHoldEngineObjects(Assembly a)
