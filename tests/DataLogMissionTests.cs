@@ -118,16 +118,17 @@ public class DataLogMissionTests
 		Assert.Equal(DataLogManager.enemyList.Count, log.targetGrid.transform.childCount);
 		Assert.Equal(Localization.instance.Get(enemy + "_name"), log.titleLabel.text);
 		Assert.Equal(DataLogEntry.DataEntryStatus.discovered, DataLogManager.enemyList[0].status);
-		// Each tab whose list has entries shows one icon an entry.
+		// Every tab has entries from the assets (events from the event triggers, the pup, the pistol) and shows one icon an entry, the first entry opened (an unknown one as "?????").
 		List<DataLogEntry>[] lists = { DataLogManager.themesList, DataLogManager.enemyList, DataLogManager.eventsList, DataLogManager.companionsList, DataLogManager.weaponsList, DataLogManager.armorList, DataLogManager.consumablesList, DataLogManager.gunsList };
+		Assert.Contains("event_shrine", RefIDs(DataLogManager.eventsList));
+		Assert.Contains("companion_pup", RefIDs(DataLogManager.companionsList));
+		Assert.Contains("item_pistol", RefIDs(DataLogManager.gunsList));
 		for (int tab = 0; tab < 8; tab++)
 		{
-			if (lists[tab].Count > 0)
-			{
-				EngineHost.Click(log.tabList[tab]);
-				EngineHost.Step();
-				Assert.Equal(lists[tab].Count, log.targetGrid.transform.childCount);
-			}
+			EngineHost.Click(log.tabList[tab]);
+			EngineHost.Step();
+			Assert.Equal(lists[tab].Count, log.targetGrid.transform.childCount);
+			Assert.Equal(lists[tab][0].status == DataLogEntry.DataEntryStatus.undiscovered ? "?????" : lists[tab][0].name, log.titleLabel.text);
 		}
 		NoErrors();
 

@@ -121,8 +121,11 @@ public class HeroPanelTests
 		EngineHost.Run(1f);
 		Assert.Equal(hero.Crystal.ToString(), Text("Anchor(Top Left)/Crystals"));
 
-		hero.abilityUses = 0;
-		hero.OnHeroChanged();
+		// Each click on the class ability button spends a use; the spent ones turn grey.
+		GameObject abilityButton = GameObject.Find("Anchor (Bottom)/Class Ability Button");
+		for (int uses = hero.abilityUses; uses > 0; uses--)
+			EngineHost.Click(abilityButton);
+		Assert.Equal(0, hero.abilityUses);
 		Assert.Equal(new Color(0.3f, 0.3f, 0.3f, 1), firstUse.color);
 
 		GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRootManager>().ShowMessage("inventory full", hero.transform.position);

@@ -209,6 +209,18 @@ public class ItemEffectTests
 		Assert.True(enemy == null || enemy.Health < enemyHealth);
 		Assert.Null(Find(hero.inventory, "item_grenade"));
 
+		// A gun fired by its number key at a highlighted enemy: the bullet flies, the enemy is hurt, a charge is spent.
+		enemy = map.enemyHandler.enemies.Last(other => other != null);
+		enemy.GetComponent<LocatableObject>().location = near;
+		enemyHealth = enemy.Health;
+		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_pistol"), currentCharges = 3 });
+		EngineHost.Run(1f);
+		PressSlotKey(hero.inventory.IndexOf(Find(hero.inventory, "item_pistol")));
+		input.OnMapHovered(near);
+		ClickMap(near);
+		Assert.True(enemy != null && enemy.Health < enemyHealth);
+		Assert.Equal(2, Find(hero.inventory, "item_pistol").currentCharges);
+
 		// The hover-button table names methods its receivers have.
 		foreach (HoverButtonData data in ((HoverButtonDataManager)Resources.Load("UI/HoverButtonData")).buttonDataList)
 		{
@@ -346,7 +358,7 @@ public class ItemEffectTests
 	{
 		OpenLevel();
 		MapCoordinate spot = FreeTileAt(HeroAt, 1, 1).coordinates;
-		GameObject shrine = Place("Shrine", spot);
+		GameObject shrine = Place("Event Triggers/Shrine", spot);
 		EventHandler events = map.eventHandler;
 		EventPanelHandler panel = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRootManager>().eventPanel.GetComponent<EventPanelHandler>();
 

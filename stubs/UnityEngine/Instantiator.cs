@@ -2,8 +2,9 @@
 // (or a Component's GameObject) is copied with its whole hierarchy as scene objects; each
 // component's serialized fields are copied (public or [SerializeField], not [NonSerialized],
 // static, readonly or const; [Serializable] classes, arrays and lists by value); references to
-// objects inside the copied hierarchy point at the copies, others are kept. Then the active
-// copies get Awake / OnEnable, in hierarchy order.
+// objects inside the copied hierarchy point at the copies, others are kept; scripts' unset fields
+// are filled as a loaded asset's are (FillUnset). Then the active copies get Awake / OnEnable, in
+// hierarchy order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,7 +37,11 @@ namespace UnityEngine
 			GameObject copy = CopyTree(sourceObject, null, map, sources);
 			copy.name = sourceObject.name + "(Clone)";
 			foreach (Component source in sources)
+			{
 				CopyFields(source, map[source], map);
+				if (source is MonoBehaviour)
+					FillUnset(map[source]);
+			}
 			if (place)
 			{
 				copy.transform.position = position;
@@ -55,7 +60,10 @@ namespace UnityEngine
 			copy.name = original.name + "(Clone)";
 			ScriptableObject so = copy as ScriptableObject;
 			if (so != null)
+			{
+				FillUnset(so);
 				so.FinishAssetLoad();
+			}
 			return copy;
 		}
 
@@ -130,12 +138,56 @@ namespace UnityEngine
 			}
 			if (depth >= MaxDepth)
 				return null;
-			object plain = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-				? Activator.CreateInstance(type, true)
-				: RuntimeHelpers.GetUninitializedObject(type);
+			object plain = New(type);
 			foreach (FieldInfo f in SerializedFields(type))
 				f.SetValue(plain, CopyValue(f.GetValue(value), f.FieldType, map, depth + 1));
 			return plain;
+		}
+
+		/// <summary>A new [Serializable] class or struct; as the engine does, one without a parameterless constructor is made without running one.</summary>
+		internal static object New(Type type)
+		{
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true)
+				: RuntimeHelpers.GetUninitializedObject(type);
+		}
+
+		/// <summary>
+		/// What the engine's serializer leaves in the serialized fields of a script or data asset it
+		/// has loaded: no null string (""), array or List (empty), nor [Serializable] class or struct
+		/// (a new one with its own fields filled the same way, up to MaxDepth deep, but no new one
+		/// inside one of its own class). References to engine objects stay as they are.
+		/// </summary>
+		internal static void FillUnset(Object target)
+		{
+			List<Type> outer = new List<Type>();
+			foreach (FieldInfo f in SerializedFields(target.GetType()))
+				f.SetValue(target, Filled(f.GetValue(target), f.FieldType, outer));
+		}
+
+		/// <summary>The value with its unset parts filled; outer holds the classes it is nested in.</summary>
+		static object Filled(object value, Type type, List<Type> outer)
+		{
+			if (type == typeof(string))
+				return value ?? "";
+			if (type.IsArray || IsList(type))
+			{
+				Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+				IList list = (IList)value ?? (type.IsArray ? Array.CreateInstance(element, 0) : (IList)Activator.CreateInstance(type));
+				for (int i = 0; i < list.Count; i++)
+					list[i] = Filled(list[i], element, outer);
+				return list;
+			}
+			if (type.IsPrimitive || type.IsEnum || typeof(Object).IsAssignableFrom(type) || (type.IsValueType && type.Namespace == "UnityEngine")
+				|| outer.Count >= MaxDepth || (value == null && outer.Contains(type)))
+				return value;
+			if (value == null)
+				value = New(type);
+			outer.Add(type);
+			foreach (FieldInfo f in SerializedFields(type))
+				f.SetValue(value, Filled(f.GetValue(value), f.FieldType, outer));
+			outer.RemoveAt(outer.Count - 1);
+			return value;
 		}
 
 		/// <summary>The fields the engine serializes, over the class and its bases.</summary>
