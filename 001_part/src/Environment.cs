@@ -4,6 +4,5 @@
 public enum Environment
 {
 	Exterior,
-	Interior,
 	Clone
 }

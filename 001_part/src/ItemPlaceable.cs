@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -36,28 +35,12 @@ public class ItemPlaceable : MonoBehaviour
 
 	public void StartLootDropAnimation(Vector3 destination)
 	{
-		StartCoroutine(Drop(destination, lootDropHeight, lootDropTime));
+		StartCoroutine(MovingObject.MoveInArc(transform, destination, lootDropHeight, lootDropTime));
 	}
 
 	public void StartInventoryDropAnimation(Vector3 destination)
 	{
-		StartCoroutine(Drop(destination, inventoryDropHeight, inventoryDropTime));
-	}
-
-	/// <summary>
-	/// Moves from where the object is to the destination along an arc that peaks at height halfway.
-	/// </summary>
-	private IEnumerator Drop(Vector3 destination, float height, float duration)
-	{
-		Vector3 startPosition = transform.position;
-		float t = 0f;
-		while(t < 1f)
-		{
-			t = Mathf.Min(1f, t + Time.deltaTime / duration);
-			transform.position = Vector3.Lerp(startPosition, destination, t) + Vector3.up * (4f * height * t * (1f - t));
-			yield return null;
-		}
-		transform.position = destination;
+		StartCoroutine(MovingObject.MoveInArc(transform, destination, inventoryDropHeight, inventoryDropTime));
 	}
 
 	public void OnInteract(GameObject interactor)

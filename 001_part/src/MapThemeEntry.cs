@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A theme of a MapThemeSelector and the level depths, minDepth to maxDepth inclusive, it may
 /// appear at.

@@ -275,16 +275,11 @@ public class MovingObject : MonoBehaviour
 		LeaveTile(locatable.tile);
 		locatable.location = landing;
 
-		Vector3 from = transform.position;
-		Vector3 to = Map.GetComponent<MapRenderer>().ConvertToRealPosition(landing);
-		float t = 0f;
-		while (t < 1f)
+		IEnumerator arc = MoveInArc(transform, Map.GetComponent<MapRenderer>().ConvertToRealPosition(landing), jumpHeight, jumpTime);
+		while (arc.MoveNext())
 		{
-			t = Mathf.Min(1f, t + Time.deltaTime / jumpTime);
-			transform.position = Vector3.Lerp(from, to, t) + Vector3.up * (4f * jumpHeight * t * (1f - t));
-			yield return null;
+			yield return arc.Current;
 		}
-		transform.position = to;
 		isMoving = false;
 
 		if (falls)
@@ -323,20 +318,33 @@ public class MovingObject : MonoBehaviour
 		LeaveTile(locatable.tile);
 		locatable.location = next;
 
-		Vector3 from = transform.position;
-		Vector3 to = Map.GetComponent<MapRenderer>().ConvertToRealPosition(next);
-		float t = 0f;
-		while (t < 1f)
+		IEnumerator slide = MoveInArc(transform, Map.GetComponent<MapRenderer>().ConvertToRealPosition(next), 0f, stepTime);
+		while (slide.MoveNext())
 		{
-			t = Mathf.Min(1f, t + Time.deltaTime / stepTime);
-			transform.position = Vector3.Lerp(from, to, t);
-			yield return null;
+			yield return slide.Current;
 		}
-		transform.position = to;
 
 		nextTile.OnEnter(gameObject);
 		SendMessage("FadePath", SendMessageOptions.DontRequireReceiver);
 		isMoving = false;
+	}
+
+	/// <summary>
+	/// Moves moved from where it is to destination over duration seconds, lifted along an arc that
+	/// peaks at height halfway (height 0 slides straight), and leaves it exactly on destination.
+	/// Jumps, steps and dropped items move this way.
+	/// </summary>
+	public static IEnumerator MoveInArc(Transform moved, Vector3 destination, float height, float duration)
+	{
+		Vector3 from = moved.position;
+		float t = 0f;
+		while (t < 1f)
+		{
+			t = Mathf.Min(1f, t + Time.deltaTime / duration);
+			moved.position = Vector3.Lerp(from, destination, t) + Vector3.up * (4f * height * t * (1f - t));
+			yield return null;
+		}
+		moved.position = destination;
 	}
 
 	/// <summary>

@@ -6,14 +6,12 @@ using UnityEngine;
 /// The texts of the current language, read from the text asset Localization/&lt;language&gt;
 /// (Resources/Localization/&lt;language&gt;.txt): one "key = text" a line, "\n" in a text for a
 /// line break, lines starting with "//" skipped. The language starts as the one saved in
-/// PlayerPrefs ("Language"), else startingLanguage; changing it saves it and re-localizes every
+/// PlayerPrefs ("Language"), else English; changing it saves it and re-localizes every
 /// enabled UILocalize. There is one instance: the first one to wake, or one made on first use.
 /// </summary>
 public class Localization : MonoBehaviour
 {
 	private static Localization mInstance;
-
-	public string startingLanguage = "English";
 
 	private string mLanguage;
 	private readonly Dictionary<string, string> mTexts = new Dictionary<string, string>();
@@ -97,7 +95,7 @@ public class Localization : MonoBehaviour
 	{
 		if (mLanguage == null)
 		{
-			Load(PlayerPrefs.GetString("Language", startingLanguage));
+			Load(PlayerPrefs.GetString("Language", "English"));
 		}
 	}
 

@@ -9,9 +9,6 @@ using UnityEngine;
 /// </summary>
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8f;
-	public SpringPanel.OnFinished onFinished;
-
 	private GameObject mCenteredObject;
 
 	/// <summary>
@@ -65,7 +62,7 @@ public class UICenterOnChild : MonoBehaviour
 		{
 			closestOffset.y = 0f;
 		}
-		SpringPanel.Begin(drag.gameObject, panelTransform.localPosition - closestOffset, springStrength).onFinished = onFinished;
+		SpringPanel.Begin(drag.gameObject, panelTransform.localPosition - closestOffset, 8f);
 	}
 
 	/// <summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Lays its children out in child order, cellWidth apart along x and cellHeight apart down y
 /// (rows and columns swapped for Vertical), starting a new line after maxPerLine (0: no limit).
-/// Inactive children are skipped when hideInactive is set. It lays out on Start, on Reposition,
+/// Inactive children are skipped. It lays out on Start, on Reposition,
 /// and on the next Update after repositionNow is set.
 /// </summary>
 public class UIGrid : MonoBehaviour
@@ -19,7 +19,6 @@ public class UIGrid : MonoBehaviour
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 	public bool repositionNow;
 
 	private void Start()
@@ -42,7 +41,7 @@ public class UIGrid : MonoBehaviour
 		int y = 0;
 		foreach (Transform child in transform)
 		{
-			if (hideInactive && !child.gameObject.activeSelf)
+			if (!child.gameObject.activeSelf)
 			{
 				continue;
 			}

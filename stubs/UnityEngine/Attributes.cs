@@ -26,13 +26,8 @@ namespace UnityEngine
 
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
@@ -51,11 +46,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public readonly string componentMenu;
-
 		public AddComponentMenu(string menuName)
 		{
-			componentMenu = menuName;
 		}
 	}
 }

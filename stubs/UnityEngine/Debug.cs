@@ -7,18 +7,14 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Write(Text(message)); }
-		public static void Log(object message, Object context) { Log(message); }
 
 		public static void LogWarning(object message) { Write("[warning] " + Text(message)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 
 		public static void LogError(object message)
 		{
 			EngineHost.ErrorCount++;
 			Write("[error] " + Text(message));
 		}
-
-		public static void LogError(object message, Object context) { LogError(message); }
 
 		/// <summary>An exception: logged as an error (the engine does this for exceptions from scripts).</summary>
 		public static void LogException(Exception exception) { LogError(exception); }

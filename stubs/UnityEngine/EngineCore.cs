@@ -344,7 +344,7 @@ namespace UnityEngine
 					started = true;
 					IEnumerator routine = Call(mb, CallbacksOf(mb.GetType()).Start, null) as IEnumerator;
 					if (routine != null)
-						StartCoroutine(mb, routine, null);
+						StartCoroutine(mb, routine);
 				}
 			}
 		}
@@ -408,7 +408,7 @@ namespace UnityEngine
 				received = true;
 				IEnumerator routine = Call(mb, m, args) as IEnumerator;
 				if (routine != null)
-					StartCoroutine(mb, routine, null);
+					StartCoroutine(mb, routine);
 			}
 			return received;
 		}
@@ -471,15 +471,15 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return StartCoroutine(owner, routine, methodName);
+			return StartCoroutine(owner, routine);
 		}
 
 		/// <summary>Runs the routine now up to its first yield; it goes on in later frames.</summary>
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!CanRunCoroutines(owner))
 				return null;
-			Coroutine c = new Coroutine(owner, routine, methodName);
+			Coroutine c = new Coroutine(owner, routine);
 			owner.m_Coroutines.Add(c);
 			s_Coroutines.Add(c);
 			Advance(c);

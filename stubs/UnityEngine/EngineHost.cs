@@ -85,10 +85,11 @@ namespace UnityEngine
 			return done();
 		}
 
-		/// <summary>GetKeyDown is true during the next frame; GetKey until ReleaseKey.</summary>
+		/// <summary>GetKeyDown is true during the next frame.</summary>
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 
-		public static void ReleaseKey(KeyCode key) { Input.ReleaseKey(key); }
+		/// <summary>Nothing reads a held key, so letting it go changes nothing.</summary>
+		public static void ReleaseKey(KeyCode key) { }
 
 		/// <summary>Sets Input.mousePosition and button 0; GetMouseButtonDown is true the next frame when it goes down.</summary>
 		public static void SetMouse(Vector3 position, bool buttonHeld) { Input.SetMouse(position, buttonHeld); }

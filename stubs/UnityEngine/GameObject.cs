@@ -16,18 +16,8 @@ namespace UnityEngine
 		readonly bool m_IsAsset;
 		string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, false)
 		{
-		}
-
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
 		}
 
 		GameObject(string name, bool isAsset)
@@ -69,8 +59,6 @@ namespace UnityEngine
 				m_Tag = value;
 			}
 		}
-
-		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -150,13 +138,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		/// <summary>The component whose class has this name (searched over all loaded assemblies).</summary>
-		public Component GetComponent(string type)
-		{
-			Type t = EngineCore.FindType(type);
-			return t == null ? null : GetComponent(t);
-		}
-
 		/// <summary>The first component of the type on this object or an active descendant (depth first).</summary>
 		public T GetComponentInChildren<T>()
 		{
@@ -218,11 +199,6 @@ namespace UnityEngine
 			EngineCore.BroadcastMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
 		}
 
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			EngineCore.BroadcastMessage(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			EngineCore.BroadcastMessage(this, methodName, null, false, options);
@@ -279,17 +255,6 @@ namespace UnityEngine
 					return go;
 			}
 			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in EngineCore.ObjectsWithTag(tag))
-			{
-				if (!go.m_Destroyed && go.activeInHierarchy)
-					found.Add(go);
-			}
-			return found.ToArray();
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 		static bool s_MouseHeld;
@@ -18,9 +17,6 @@ namespace UnityEngine
 		/// <summary>True during the frame the key went down.</summary>
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 
-		/// <summary>True while the key is held.</summary>
-		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-
 		public static bool anyKeyDown { get { return s_Down.Count > 0 || s_MouseDown; } }
 
 		/// <summary>Button 0 (the host's mouse has one button) is held.</summary>
@@ -29,18 +25,9 @@ namespace UnityEngine
 		/// <summary>Button 0 went down this frame.</summary>
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 
-		/// <summary>No touch screen: always none.</summary>
-		public static Touch[] touches { get { return new Touch[0]; } }
-
 		internal static void PressKey(KeyCode key)
 		{
-			s_Held.Add(key);
 			s_PendingDown.Add(key);
-		}
-
-		internal static void ReleaseKey(KeyCode key)
-		{
-			s_Held.Remove(key);
 		}
 
 		internal static void SetMouse(Vector3 position, bool buttonHeld)
@@ -67,7 +54,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Held.Clear();
 			s_PendingDown.Clear();
 			s_Down.Clear();
 			s_MouseHeld = false;
@@ -88,10 +74,5 @@ namespace UnityEngine
 
 	public enum TouchPhase
 	{
-		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled
 	}
 }

@@ -16,10 +16,9 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return EngineCore.StartCoroutine(this, routine, null);
+			return EngineCore.StartCoroutine(this, routine);
 		}
 
-		/// <summary>Starts the coroutine method of this name; StopCoroutine(name) can stop it.</summary>
 		public Coroutine StartCoroutine(string methodName)
 		{
 			return EngineCore.StartCoroutine(this, methodName, null, false);
@@ -28,16 +27,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
 			return EngineCore.StartCoroutine(this, methodName, value, true);
-		}
-
-		/// <summary>Stops the coroutines of this behaviour that were started by this method name.</summary>
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray())
-			{
-				if (c.m_MethodName == methodName)
-					EngineCore.EndCoroutine(c);
-			}
 		}
 
 		public void StopAllCoroutines()

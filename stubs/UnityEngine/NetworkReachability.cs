@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
+		NotReachable
 	}
 }

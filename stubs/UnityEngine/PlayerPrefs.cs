@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		// Values are int, float or string; null until the file has been read.
+		// Values are int or string; null until the file has been read.
 		private static Dictionary<string, object> values;
 
 		static PlayerPrefs()
@@ -24,7 +24,7 @@ namespace UnityEngine
 			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "PlayerPrefs.txt"); }
 		}
 
-		// File format: one entry a line, "<kind>\t<key>\t<value>", kind i, f or s; backslash,
+		// File format: one entry a line, "<kind>\t<key>\t<value>", kind i or s; backslash,
 		// tab and line breaks in keys and values are escaped as \\, \t, \n, \r.
 		private static Dictionary<string, object> Values
 		{
@@ -45,7 +45,6 @@ namespace UnityEngine
 					switch (parts[0])
 					{
 						case "i": values[key] = int.Parse(text, CultureInfo.InvariantCulture); break;
-						case "f": values[key] = float.Parse(text, CultureInfo.InvariantCulture); break;
 						case "s": values[key] = text; break;
 					}
 				}
@@ -74,17 +73,6 @@ namespace UnityEngine
 			return GetInt(key, 0);
 		}
 
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static string GetString(string key, string defaultValue)
 		{
 			object v;
@@ -101,11 +89,6 @@ namespace UnityEngine
 			Values[key] = value;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Values[key] = value;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Values[key] = value;
@@ -117,8 +100,8 @@ namespace UnityEngine
 			StringBuilder text = new StringBuilder();
 			foreach (KeyValuePair<string, object> entry in Values)
 			{
-				string kind = entry.Value is int ? "i" : entry.Value is float ? "f" : "s";
-				string value = entry.Value is float ? ((float)entry.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
+				string kind = entry.Value is int ? "i" : "s";
+				string value = Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
 				text.Append(kind).Append('\t').Append(Escape(entry.Key)).Append('\t').Append(Escape(value)).Append('\n');
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));

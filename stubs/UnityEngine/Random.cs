@@ -4,27 +4,21 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private static int currentSeed;
 		private static uint x, y, z, w;
 
 		static Random()
 		{
-			seed = 0;
-			EngineHost.OnReset += () => seed = 0;
+			Seed(0);
+			EngineHost.OnReset += () => Seed(0);
 		}
 
-		/// <summary>Setting it restarts the sequence from that seed.</summary>
-		public static int seed
+		/// <summary>Restarts the sequence from that seed.</summary>
+		private static void Seed(int value)
 		{
-			get { return currentSeed; }
-			set
-			{
-				currentSeed = value;
-				x = (uint)value;
-				y = x * 1812433253u + 1u;
-				z = y * 1812433253u + 1u;
-				w = z * 1812433253u + 1u;
-			}
+			x = (uint)value;
+			y = x * 1812433253u + 1u;
+			z = y * 1812433253u + 1u;
+			w = z * 1812433253u + 1u;
 		}
 
 		private static uint Next()

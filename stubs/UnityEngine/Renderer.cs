@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		bool m_Enabled = true;
-		Material m_Owned;
 
 		public bool enabled
 		{
@@ -15,26 +14,6 @@ namespace UnityEngine
 		}
 
 		public Material sharedMaterial;
-
-		/// <summary>This renderer's own copy of the shared material ("name (Instance)"), made on first use.</summary>
-		public Material material
-		{
-			get
-			{
-				if (sharedMaterial != null && !ReferenceEquals(sharedMaterial, m_Owned))
-				{
-					m_Owned = new Material(sharedMaterial);
-					m_Owned.name = sharedMaterial.name + " (Instance)";
-					sharedMaterial = m_Owned;
-				}
-				return sharedMaterial;
-			}
-			set
-			{
-				sharedMaterial = value;
-				m_Owned = value;
-			}
-		}
 	}
 
 	public class SkinnedMeshRenderer : Renderer

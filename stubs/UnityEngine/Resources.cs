@@ -19,17 +19,6 @@ namespace UnityEngine
 
 		static string folder;
 
-		/// <summary>The folder the assets are read from (not engine API: tests may point it elsewhere).</summary>
-		public static string Folder
-		{
-			get { return folder; }
-			set
-			{
-				folder = value;
-				cache.Clear();
-			}
-		}
-
 		/// <summary>The asset at path (no extension, '/' separated), or null when there is none.</summary>
 		public static Object Load(string path)
 		{
@@ -71,11 +60,6 @@ namespace UnityEngine
 					found.Add(asset);
 			}
 			return found.ToArray();
-		}
-
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
 		}
 
 		/// <summary>Every loaded asset stays in use here (the cache holds it), so nothing is unloaded.</summary>

@@ -20,9 +20,9 @@ namespace UnityEngine
 			get
 			{
 				return new Resolution[] {
-					new Resolution { width = 1024, height = 768, refreshRate = 60 },
-					new Resolution { width = 1280, height = 720, refreshRate = 60 },
-					new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+					new Resolution { width = 1024, height = 768 },
+					new Resolution { width = 1280, height = 720 },
+					new Resolution { width = 1920, height = 1080 },
 				};
 			}
 		}

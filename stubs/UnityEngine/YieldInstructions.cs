@@ -24,18 +24,16 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Routine;
-		internal readonly string m_MethodName;
 		internal bool m_Done;
 		internal object m_Waiting;			// what it last yielded
 		internal int m_ReadyFrame;			// first frame it may go on
 		internal float m_ReadyTime;			// WaitForSeconds: game time it may go on
 		internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_Owner = owner;
 			m_Routine = routine;
-			m_MethodName = methodName;
 		}
 	}
 
@@ -49,7 +47,5 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return m_IsDone; } }
-
-		public float progress { get { return m_IsDone ? 1f : 0f; } }
 	}
 }
