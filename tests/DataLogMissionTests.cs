@@ -81,8 +81,11 @@ public class DataLogMissionTests
 		Assert.Equal(DataLogEntry.DataEntryStatus.discovered, Status(DataLogManager.themesList, "Theme_Grass"));
 		Assert.Equal(5, Hero().Crystal);
 		Assert.False(inventor.gameObject.activeSelf);
+		// This banner brought no research level: its gift button holds nothing and the banner closes.
+		ClickBanner("Open Gift");
 		ClickBanner("Continue");
 		Assert.Null(GameObject.Find("New Data Banner"));
+		NoErrors();
 		while (DataLogManager.countDiscoveredEntries() < 4)
 		{
 			DiscoverNextItem();

@@ -62,7 +62,10 @@ public class HeroPanelTests
 		Assert.Equal("Training - Added Strength", FlurryReporter.LoggedEvents[FlurryReporter.LoggedEvents.Count - 1].eventName);
 		Assert.True(File.Exists(Path.Combine(saves, HeroInstance.heroSaveFileName)));
 
+		// A hurt hero pays the chart's price for health too, and is healed to the new maximum.
+		hero.Health = 83;
 		Train("Wits");
+		Assert.Equal("2", Text("Level Up Windows/Health/Cost"));
 		Train("Health");
 		Assert.Equal(12, hero._wits);
 		Assert.Equal(105, hero.maxHealth);

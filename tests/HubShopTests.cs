@@ -76,6 +76,10 @@ public class HubShopTests
 		Assert.Equal(3, hero.Scrap);
 		Assert.Contains(hero.inventory, item => item.itemData.refID == "item_juice");
 		Assert.Null(panel.normalItem);
+		// Once the bought item has flown into the bag the shop is back and the hero can move again.
+		EngineHost.Run(1f);
+		Assert.True(panel.shopWindow.activeSelf);
+		Assert.False(hero.turnHandler.lockTurn);
 		Assert.True(EngineHost.ErrorCount == 0, Errors());
 	}
 

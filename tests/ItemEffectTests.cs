@@ -370,6 +370,12 @@ public class ItemEffectTests
 		Assert.Equal("Leave", panel.option1Label.text);
 		Assert.Equal("Lift (Strength 6)", panel.option2Label.text);
 		Assert.True(hero.turnHandler.lockTurn);
+		// A message that comes and goes while the event asks leaves the turns waiting on the event.
+		IncomingMessageInfo hint = new IncomingMessageInfo();
+		hint.message = "Hint";
+		GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRootManager>().ShowIncomingMessage(hint);
+		EngineHost.Run(5f);
+		Assert.True(hero.turnHandler.lockTurn);
 
 		// Lifting rolls strength plus a fate bonus against 6, which the hero passes; the roll, then the outcome, are shown.
 		int strength = hero.TotalStrength;

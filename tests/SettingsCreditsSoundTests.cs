@@ -67,6 +67,13 @@ public class SettingsCreditsSoundTests
 		Assert.Equal(0f, AkSoundEngine.RTPCValues["SFXVolume"]);
 		EngineHost.Click(UI(Window + "/Music Checkbox"));
 		Assert.Equal(new[] { "Mute_SFX", "Mute_Music", "Play_Beep2" }, Posted());
+		// The music stays off while its volume is above 0, also when the window is shown again.
+		EngineHost.Step();
+		Press(KeyCode.Escape);
+		Press(KeyCode.Escape);
+		Assert.True(UI(Window).activeSelf);
+		Assert.False(AudioManager.MusicOn);
+		Assert.DoesNotContain("UnMute_Music", Posted());
 
 		Assert.Equal("Music", UI(Window + "/Music Label").GetComponent<UILabel>().text);
 		UI(Window + "/Language").GetComponent<UIPopupList>().selection = "French";
@@ -87,6 +94,7 @@ public class SettingsCreditsSoundTests
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		Assert.Equal(25f, AkSoundEngine.RTPCValues["MusicVolume"]);
+		Assert.False(AudioManager.MusicOn);
 		Assert.False(AudioManager.SFXOn);
 		Assert.Equal("French", Localization.instance.currentLanguage);
 		NoErrors();

@@ -33,7 +33,12 @@ public class StartTests
 	[Fact]
 	public void SecondBootKeepsTheResolutionAndTheBootSave()
 	{
+		// The game's saves are there without a boot save: the first boot keeps the settings beside them.
 		TestHome.Fresh();
+		File.WriteAllText(Path.Combine(TestHome.SaveFolder(System.Environment.SpecialFolder.Personal), DataLogManager.SaveFileName), "");
+		EngineHost.Reset();
+		PlayerPrefs.SetInt("leaderboard_distance", 4);
+		PlayerPrefs.Save();
 		Scenes.Open("boot");
 		Scenes.RunUntilSettled(10f);
 		string bootSave = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/Shattered Planet/BootSave.sav";
@@ -43,6 +48,7 @@ public class StartTests
 		Scenes.RunUntilSettled(10f);
 
 		Assert.Equal(1280, Screen.width);
+		Assert.Equal(4, PlayerPrefs.GetInt("leaderboard_distance"));
 		Assert.Equal(written, File.ReadAllText(bootSave));
 		Assert.Equal("titlescreen", Application.loadedLevelName);
 	}

@@ -45,6 +45,15 @@ public class TurnPlayTests
 		Hero().transform.Find("Map Camera").GetComponent<InputHandler>().OnMapClicked(coord);
 	}
 
+	/// <summary>A left click of the mouse on a tile, seen through the map camera that keeps the hero at the screen's centre.</summary>
+	static void MouseClick(MapCoordinate coord)
+	{
+		Vector3 offset = Map().GetComponent<MapRenderer>().ConvertToRealPosition(coord) - Hero().transform.position;
+		EngineHost.SetMouse(new Vector3(Screen.width / 2f + offset.x, Screen.height / 2f + offset.y, 0), true);
+		EngineHost.Step();
+		EngineHost.SetMouse(Input.mousePosition, false);
+	}
+
 	/// <summary>Walking steps from start to every tile the hero can reach over empty floor.</summary>
 	static Dictionary<MapCoordinate, int> Steps(MapInstance map, MapCoordinate start)
 	{
@@ -82,7 +91,9 @@ public class TurnPlayTests
 		List<TileInstance> aroundGoal = map.GetTilesWithinRadius(goal, 2);
 		Assert.Contains(aroundGoal, tile => map.fog.IsFogAtCoordinate(tile.coordinates));
 
-		Click(goal);
+		// The hero's start tile has hurt him and shaken the screen: the camera is centred on him all the same.
+		Assert.True(hero.Health < hero.MaxHealth);
+		MouseClick(goal);
 		List<MapCoordinate> walked = new List<MapCoordinate> { start };
 		for (int frame = 0; frame < 300 && Location(hero) != goal; frame++)
 		{
@@ -250,10 +261,13 @@ public class TurnPlayTests
 
 		EngineHost.Run(3f);
 		Assert.Equal("Distance travelled: 1", GameObject.Find("LevelEndUI(Clone)/Camera/Anchor (Center)/Window/Distance").GetComponent<UILabel>().text);
+		Assert.True(hero.discoveredTiles > 0);
+		Assert.Equal("Explored: " + hero.discoveredTiles + "m²", GameObject.Find("LevelEndUI(Clone)/Camera/Anchor (Center)/Window/Explored").GetComponent<UILabel>().text);
 		EngineHost.Click(OnwardButton());
 		EngineHost.Run(2f);
 		Assert.Equal(new List<string> { "level", "loadscreen", "level" }, EngineHost.LoadedScenes);
 		Assert.Equal(2, Hero().levelDepth);
+		Assert.Equal(hero.discoveredTiles, Hero().totalTiles);
 		Assert.Empty(EngineHost.Log.FindAll(line => line.StartsWith("[error]")));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

@@ -116,8 +116,8 @@ public class AudioManager : MonoBehaviour
         sfxVolume = PlayerPrefs.HasKey("SFXVolume") ? PlayerPrefs.GetInt("SFXVolume") : 50;
         musicVolume = PlayerPrefs.HasKey("MusicVolume") ? PlayerPrefs.GetInt("MusicVolume") : 50;
 
-        // Volume is applied after the flags and rewrites them: volume 0 turns the channel off and
-        // any other value turns it on, so the saved volume decides the final on/off state.
+        // Volume is applied after the flags: a saved volume of 0 turns the channel off, any other
+        // value leaves the saved flag as it is.
         SetSFXVolume(sfxVolume);
         SetMusicVolume(musicVolume);
 
@@ -141,8 +141,8 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Volumes are pushed every frame, so a change to the fields takes effect on the next frame and
-    /// the on/off flags are derived again.
+    /// Volumes are pushed every frame, so a change to the fields takes effect on the next frame; the
+    /// on/off flags change only where a volume reaches or leaves 0.
     /// </summary>
     void Update()
     {
@@ -152,16 +152,17 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Needs a live instance. Clamps to 0..100 and writes the result back, e.g. 120 becomes 100,
-    /// and -5 becomes 0, which also turns SFX off.
+    /// and -5 becomes 0, which also turns SFX off; leaving 0 turns it back on.
     /// </summary>
     public static void SetSFXVolume(float volume)
     {
+        float previous = instance.sfxVolume;
         instance.sfxVolume = volume = Mathf.Clamp(volume, 0.0f, 100.0f);
         AKRESULT result = AkSoundEngine.SetRTPCValue("SFXVolume", volume);
 
         if(volume == 0)
             SFXOn = false;
-        else
+        else if(previous == 0)
             SFXOn = true;
     }
 
@@ -170,12 +171,13 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public static void SetMusicVolume(float volume)
     {
+        float previous = instance.musicVolume;
         instance.musicVolume = volume = Mathf.Clamp(volume, 0.0f, 100.0f);
         AKRESULT result = AkSoundEngine.SetRTPCValue("MusicVolume", volume);
 
         if (volume == 0)
             MusicOn = false;
-        else
+        else if(previous == 0)
             MusicOn = true;
     }
 

@@ -58,7 +58,7 @@ public class BootStrapManager : MonoBehaviour {
 		if (bootSaveData.firstTimeRunning == 0) {
 			// PlayerPrefs is wiped only when no gameplay save file exists either, so leftover
 			// prefs can't outlive a removed save.
-			if (!File.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "/Shattered Planet/" + DataLogManager.SaveFileName)) 
+			if (!File.Exists(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Shattered Planet/" + DataLogManager.SaveFileName)) 
 			{
 				PlayerPrefs.DeleteAll();
 			}

@@ -39,19 +39,8 @@ public class CameraSetup : MonoBehaviour {
 	void Awake() {
 		// Last instance to wake becomes the static target for RumbleScreen and setResolution.
 		instance = this;
-		
-		// The title scene has no hero or map, so the lookups below are skipped; outside it, a
-		// missing tag throws.
-		if(isTitle) {
-			return;
-		}
-		heroTrans = transform.parent.transform;
-		mapRenderer = GameObject.FindGameObjectWithTag("Map").GetComponent<MapRenderer>();
-		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
-	}
-	
-	void Start () {
-		
+		// Centred as it wakes, so a shake that starts before the first frame (the hero hurt on
+		// his start tile) puts back the centred position.
 		moveSpeed = 1;
 		
 		tk2dCamera camera  = cameras[0].GetComponent<tk2dCamera>();
@@ -67,8 +56,15 @@ public class CameraSetup : MonoBehaviour {
 									   -camera.ScaledResolution.y/2f,
 									   -900);
 		
+		// The title scene has no hero or map, so the lookups below are skipped; outside it, a
+		// missing tag throws.
+		if(isTitle) {
+			return;
+		}
+		heroTrans = transform.parent.transform;
+		mapRenderer = GameObject.FindGameObjectWithTag("Map").GetComponent<MapRenderer>();
+		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
 	}
-	
 	
 	private void CamerasPosition(Vector3 newPos){
 		for(int i=0; i<cameras.Length; i++){

@@ -2171,8 +2171,9 @@ public class HeroInstance : BaseCharacterInstance
 		if(!HUBMap)
 		{
 			// Depth is raised before saving, so the reloaded hero starts at the new depth. HUB
-			// maps do not count toward depth.
+			// maps do not count toward depth or the explored area.
 			levelDepth++;
+			CalculateMapDiscovery();
 		}
         if (companion != null)
         {

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// <summary>
 /// The incoming message window. Messages queue up and are shown one at a time, each until the
 /// window is clicked (SkipMessage) or displayDuration seconds pass. The hero's turns stay locked
-/// while messages are up, so a caller can wait for lockTurn to clear. When the last one closes,
+/// while messages are up, so a caller can wait for lockTurn to clear; a lock that was already
+/// there (an event or another window) is left in place. When the last one closes,
 /// the object named by SetTarget, if any, is sent BeginAnimation.
 /// The handler's own object must stay active (it is found by name, "Incoming Messages"); the
 /// window child is what shows and hides.
@@ -63,6 +64,7 @@ public class IncomingMessageHandler : MonoBehaviour
 	private IEnumerator ShowQueue()
 	{
 		TurnHandler turnHandler = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>().turnHandler;
+		bool lockedHere = !turnHandler.lockTurn;
 		turnHandler.lockTurn = true;
 		window.SetActive(true);
 
@@ -80,7 +82,10 @@ public class IncomingMessageHandler : MonoBehaviour
 		}
 
 		window.SetActive(false);
-		turnHandler.lockTurn = false;
+		if (lockedHere)
+		{
+			turnHandler.lockTurn = false;
+		}
 		showing = false;
 
 		if (targetName != string.Empty)

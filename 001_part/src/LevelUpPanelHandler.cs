@@ -487,9 +487,8 @@ public class LevelUpPanelHandler : MonoBehaviour
 			dodgeCurrentLabel.text = string.Format("{0:0.0}", hero.baseDodge);
 
 			
-			// Health rises by 5 per purchase; the index uses current Health, so a damaged hero can
-			// fall below zero here and take the last table cost.
-			index = hero.Health - hero._baseMaxHealth;
+			// Health rises by 5 per purchase; the index counts purchases from the maximum.
+			index = hero.MaxHealth - hero._baseMaxHealth;
 			index = (index / 5) + 1;
 			if( index > 50 )
 			{

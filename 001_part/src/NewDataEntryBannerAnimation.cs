@@ -285,6 +285,11 @@ public class NewDataEntryBannerAnimation : MonoBehaviour {
         openGiftButtonLabel.text = Localization.instance.Get("datalog_continue");
         openGiftButton.GetComponent<BoxCollider>().enabled = false;
         closeGiftAnimationUIButton.enabled = true;
+        // A banner that brought no research level has no gift: the button only closes it.
+        if (!justLeveledUpResearch)
+        {
+            return;
+        }
 
         DataLogReward reward = DataLogManager.GetReward(DataLogManager.ResearchLevel());
 

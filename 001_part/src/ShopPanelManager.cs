@@ -125,10 +125,13 @@ public class ShopPanelManager : MonoBehaviour {
             if (item.status != DataLogStatus.APPEARED && !DataLogManager.allConsumables[item.refID].excludeFromShops)
                 items.Add(DataLogManager.allConsumables[item.refID]);
         }
-        // When fewer than three candidates remain, the data log is set up again. The pick below
-        // still draws from the list gathered before that call.
-        if (items.Count < 3)
+        // When fewer than three candidates remain, the data log is set up again; it is saved first,
+        // so the reload keeps the crystals already spent. The pick below still draws from the list
+        // gathered before that call.
+        if (items.Count < 3) {
+            DataLogManager.SaveDataLog();
             DataLogManager.SetupDataLog();
+        }
 
         randomItem.itemData = items[UnityEngine.Random.Range(0, items.Count)];
         randomItem.amount = 1;

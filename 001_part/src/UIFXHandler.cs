@@ -6,7 +6,8 @@ using System.Collections;
 /// inventory slot, to the stash or to the object it is used on, and currency particles fly to
 /// their counters. When a flight that someone waits on lands, OnFXFinished goes to that listener:
 /// with the slot index to the inventory for items put in a slot, with -1 to the caller for items
-/// sent to the stash, and with no argument to the object an item was used on.
+/// sent to the stash, and with no argument to the object an item was used on and to the sender of
+/// an item bought on screen.
 /// The object sits at the centre of the screen (local position 0 under the centre anchor), where
 /// the camera keeps the hero; world positions are placed on screen relative to the hero, as
 /// MessageHandler does.
@@ -42,7 +43,7 @@ public class UIFXHandler : MonoBehaviour
 
 	/// <summary>
 	/// An item bought on screen flies from fromObject to inventory slot itemIndex; the sound, if
-	/// any, plays on sender.
+	/// any, plays on sender, and sender is told when it lands.
 	/// </summary>
 	public void CollectItemFromScreenPos(GameObject sender, int itemIndex, bool playSound, GameObject fromObject)
 	{
@@ -91,7 +92,7 @@ public class UIFXHandler : MonoBehaviour
 		StartCoroutine(FlyCurrency(gekkoFXPrefab, gekkoCounter, amount));
 	}
 
-	private IEnumerator FlyItem(ItemData itemData, string spriteName, Vector3 from, Vector3 to, Vector3 targetScale, GameObject listener, object message, bool playSound, GameObject soundObject)
+	private IEnumerator FlyItem(ItemData itemData, string spriteName, Vector3 from, Vector3 to, Vector3 targetScale, GameObject listener, object message, bool playSound, GameObject sender)
 	{
 		GameObject icon = (GameObject)Instantiate(itemFXPrefab);
 		icon.transform.parent = transform;
@@ -113,7 +114,7 @@ public class UIFXHandler : MonoBehaviour
 
 		if (playSound)
 		{
-			AudioManager.TriggerEvent("Play_ItemComp", soundObject);
+			AudioManager.TriggerEvent("Play_ItemComp", sender);
 		}
 		if (listener != null)
 		{
@@ -125,6 +126,10 @@ public class UIFXHandler : MonoBehaviour
 			{
 				listener.SendMessage("OnFXFinished", message, SendMessageOptions.DontRequireReceiver);
 			}
+		}
+		if (sender != null && sender != listener)
+		{
+			sender.SendMessage("OnFXFinished", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
