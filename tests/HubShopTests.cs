@@ -49,12 +49,8 @@ public class HubShopTests
 		EngineHost.Run(1f);
 		HeroInstance hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
 		MapInstance map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
-		// The shop keeper stands a few tiles from the start, put on the map as the generator puts a placeable.
-		MapCoordinate start = hero.GetComponent<LocatableObject>().location;
-		TileInstance spot = map.GetTilesWithinRadius(start, 3).Find(tile => tile.coordinates.CalculateManhattanDistanceBetweenCoordinates(start) >= 2 && map.IsTileEmpty(tile) && tile.characterOnTile == null);
-		PlaceableObjectInstance shop = ((GameObject)Object.Instantiate(ResourceCache.GetPlaceablePrefab("placeable_shop"))).GetComponent<PlaceableObjectInstance>();
-		shop.GetComponent<LocatableObject>().location = spot.coordinates;
-		map.AddPlaceableObject(shop);
+		// The shop keeper the generator put on the map.
+		PlaceableObjectInstance shop = map.placeableObjects.Find(placeable => placeable.refID == "placeable_shop");
 		ShopPanelManager panel = GameObject.Find("Shop Panel").GetComponent<ShopPanelManager>();
 		hero.Scrap = 0;
 		int bagCount = hero.inventory.Count;
@@ -88,9 +84,12 @@ public class HubShopTests
 		string saves = TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
 		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 2, health : 50, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : ["
 			+ "{itemData : item_pipe, amount : 1, turnsTilCharge : 0, currentCharges : 1}, {itemData : item_blade, amount : 1, turnsTilCharge : 0, currentCharges : 1}, {itemData : item_jumpsuit, amount : 1, turnsTilCharge : 0, currentCharges : 1}], discoveredItems : []}}", "elephant"));
-		// Earlier runs left 40 crystals and a found medkit in the saved data log.
+		// Earlier runs left 40 crystals and, with the two consumables known from the start, six
+		// entries in the saved data log, a found medkit among them: research level 2, whose reward
+		// unlocks the crystal shop's fixed item.
 		File.WriteAllText(Path.Combine(saves, DataLogManager.SaveFileName),
-			StringCipher.Encrypt("{crystal : 40, gekkoCredits : 0, WeaponList : [], ConsumablesList : [{RefID : item_medkit, Status : 2}]}", "elephant"));
+			StringCipher.Encrypt("{crystal : 40, gekkoCredits : 0, WeaponList : [{RefID : item_pipe, Status : 2}, {RefID : item_blade, Status : 2}], ArmorList : [{RefID : item_jumpsuit, Status : 2}], "
+				+ "ConsumablesList : [{RefID : item_medkit, Status : 2}]}", "elephant"));
 		Scenes.Open("hubscene");
 		EngineHost.Run(1f);
 		HeroInstance hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
@@ -100,6 +99,7 @@ public class HubShopTests
 		MetaGameData storage = GameObject.FindGameObjectWithTag("MetaGameData").GetComponent<MetaGameData>();
 		Assert.Equal(40, hero.Crystal);
 		Assert.Equal(3, hero.inventory.Count);
+		Assert.Equal(2, DataLogManager.ResearchLevel());
 
 		WalkUpAndInteract(hero, shop, () => panel.shopWindow.activeSelf);
 		ItemInstance offered = panel.normalItem;
@@ -117,8 +117,6 @@ public class HubShopTests
 		Assert.Equal(39 - price, hero.Crystal);
 		Assert.NotSame(before, panel.mysteryItem);
 
-		// The research reward unlocks the fixed item (DataLogManager sets this flag).
-		panel.unlockFixedItem = true;
 		EngineHost.Click(GameObject.Find("Crystal Shop Panel/Shop Window/Close Button"));
 		WalkUpAndInteract(hero, shop, () => panel.shopWindow.activeSelf);
 		Assert.Equal("20", panel.fixedItemValue.text);

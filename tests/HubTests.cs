@@ -25,7 +25,7 @@ public class HubTests
 	}
 
 	[Fact]
-	public void EnteringTheHubResetsTheRunAndSendsOverflowToStorage()
+	public void EnteringTheHubResetsTheRunSendsOverflowToStorageAndItsTeleporterStartsAMission()
 	{
 		string saves = HomeWithHero("{skin : HeroRig, location : (0;0), levelDepth : 4, health : 20, totalTiles : 0, tempStrength : 2, tempWits : 0, tempFate : 0, status : Fearless, buffs : [], "
 			+ "inventory : [" + Item("item_juice", 2) + ", " + Item("item_glyph_chunk", 1) + ", " + Item("item_grenade", 1) + ", " + Item("item_vigor", 1) + ", " + Item("item_tonic", 1) + "], "
@@ -65,6 +65,19 @@ public class HubTests
 		Assert.False(loader.petCloneUIObject.activeSelf);
 		Assert.NotNull(loader.missionSelectObject);
 		Assert.False(loader.missionSelectObject.activeSelf);
+		Assert.Equal(0, EngineHost.ErrorCount);
+
+		// The hero walks onto the teleporter: with no login recorded the daily is locked, the
+		// mission is offered, and its Go starts the run.
+		WalkUpTo<TeleportLogic>(hero, () => loader.missionSelectObject.activeSelf);
+		EngineHost.Run(0.5f);
+		Transform cards = loader.missionSelectObject.transform.Find("Window/Scroll/Grid");
+		Assert.Same(cards.GetChild(0).gameObject, cards.GetComponent<UICenterOnChild>().centeredObject);
+		Assert.False(cards.GetChild(1).GetComponent<MissionInfoLogic>().goButton.activeSelf);
+		EngineHost.Click(cards.GetChild(0).GetComponent<MissionInfoLogic>().goButton);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Count >= 3, 10f));
+		Assert.Equal(new[] { "hubscene", "loadscreen", "level" }, EngineHost.LoadedScenes);
+		Assert.Equal(MissionType.Mission, MissionSelectorManager.currentMissionInfo.missionType);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 

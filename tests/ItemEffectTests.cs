@@ -151,6 +151,16 @@ public class ItemEffectTests
 		}
 		Assert.Equal(1, vigorItem.currentCharges);
 
+		// The juice heals too, and one leaves its stack.
+		hero.Health = 50;
+		GameObject juiceSlot = panel.itemList[hero.inventory.IndexOf(Find(hero.inventory, "item_juice"))].gameObject;
+		EngineHost.Hover(juiceSlot, true);
+		EngineHost.Click(juiceSlot);
+		Settle();
+		EngineHost.Hover(juiceSlot, false);
+		Assert.True(hero.Health > 50);
+		Assert.Equal(1, Find(hero.inventory, "item_juice").amount);
+
 		// Wielding and wearing: the new ones are on, the old ones back in the bag.
 		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_blade") });
 		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_plating") });
@@ -172,14 +182,23 @@ public class ItemEffectTests
 		Assert.NotNull(Find(hero.inventory, "item_jumpsuit"));
 		Assert.Null(Find(hero.inventory, "item_blade"));
 
-		// Dropping the pipe through its Drop button lays it on the hero's tile.
+		// The pipe is wielded again from the bag; the blade goes back in it.
 		GameObject pipeSlot = panel.itemList[hero.inventory.IndexOf(Find(hero.inventory, "item_pipe"))].gameObject;
 		EngineHost.Hover(pipeSlot, true);
-		EngineHost.Click(pipeSlot.GetComponent<UIInventoryItem>().hoverMenu.buttons[1].gameObject);
+		EngineHost.Click(pipeSlot);
 		Settle();
-		Assert.Null(Find(hero.inventory, "item_pipe"));
+		EngineHost.Hover(pipeSlot, false);
+		Assert.Equal("item_pipe", hero.weapon.itemData.refID);
+		Assert.NotNull(Find(hero.inventory, "item_blade"));
+
+		// Dropping the jumpsuit through its Drop button lays it on the hero's tile.
+		GameObject suitSlot = panel.itemList[hero.inventory.IndexOf(Find(hero.inventory, "item_jumpsuit"))].gameObject;
+		EngineHost.Hover(suitSlot, true);
+		EngineHost.Click(suitSlot.GetComponent<UIInventoryItem>().hoverMenu.buttons[1].gameObject);
+		Settle();
+		Assert.Null(Find(hero.inventory, "item_jumpsuit"));
 		ItemPlaceable dropped = map.GetTile(HeroAt).GetComponentInChildren<ItemPlaceable>();
-		Assert.Equal("item_pipe", dropped.item.itemData.refID);
+		Assert.Equal("item_jumpsuit", dropped.item.itemData.refID);
 
 		// A full bag says so and leaves the item on the map.
 		List<ItemInstance> filler = new List<ItemInstance>();
@@ -196,8 +215,8 @@ public class ItemEffectTests
 
 		hero.inventory.RemoveAll(filler.Contains);
 
-		// A grenade thrown by its number key at a highlighted enemy hurts it and leaves the bag.
-		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_grenade"), currentCharges = 1 });
+		// A grenade of a stack of two thrown by its number key at a highlighted enemy hurts it; the second follows at once.
+		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_grenade"), amount = 2 });
 		EngineHost.Run(1f);
 		EnemyInstance enemy = map.enemyHandler.enemies[0];
 		MapCoordinate near = map.GetTilesWithinRadius(HeroAt, 3).First(tile => map.IsTileEmpty(tile) && tile.characterOnTile == null && !tile.terrainData.isCrumbleTile).coordinates;
@@ -207,6 +226,8 @@ public class ItemEffectTests
 		input.OnMapHovered(near);
 		ClickMap(near);
 		Assert.True(enemy == null || enemy.Health < enemyHealth);
+		Assert.Equal(1, Find(hero.inventory, "item_grenade").amount);
+		ThrowAt("item_grenade", near);
 		Assert.Null(Find(hero.inventory, "item_grenade"));
 
 		// A gun fired by its number key at a highlighted enemy: the bullet flies, the enemy is hurt, a charge is spent.
@@ -328,8 +349,16 @@ public class ItemEffectTests
 		Assert.True(gate != null);
 		Assert.Equal(MovementMode.None, around[2].GetMovementMask(true) & MovementMode.Walking);
 		Assert.Equal(Localization.instance.Get("worldText_locked"), GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRootManager>().messagePanel.transform.Find("LabelParent/MessageLabel").GetComponent<UILabel>().text);
-		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_glyph_key") });
-		EngineHost.Run(1f);
+		// The key is the level's brute's: fought near the hero, it drops it, and he picks it up.
+		EnemyInstance brute = map.enemyHandler.enemies.Find(enemy => enemy.refID == "enemy_brute");
+		brute.GetComponent<LocatableObject>().location = FreeTileAt(HeroAt, 2, 3).coordinates;
+		for (int turn = 0; turn < 20 && brute != null; turn++)
+		{
+			ClickMap(brute.GetComponent<LocatableObject>().location);
+		}
+		ItemPlaceable key = map.Tiles.Select(tile => tile.GetComponentInChildren<ItemPlaceable>()).First(item => item != null && item.item.itemData.refID == "item_glyph_key");
+		ClickMap(key.GetComponent<LocatableObject>().location);
+		Assert.NotNull(Find(hero.inventory, "item_glyph_key"));
 		ClickMap(around[2].coordinates);
 		EngineHost.Run(1f);
 		Assert.True(gate == null);

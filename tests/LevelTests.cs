@@ -49,6 +49,7 @@ public class LevelTests
 			Assert.Same(enemy, map.GetTile(enemy.GetComponent<LocatableObject>().location).characterOnTile);
 		}
 		Assert.NotNull(map.teleporter);
+		Assert.Contains(map.placeableObjects, placeable => placeable.refID == "placeable_shop");
 
 		ShopPanelManager shop = GameObject.Find("Shop Panel").GetComponent<ShopPanelManager>();
 		Assert.Equal("item_juice", shop.normalItem.itemData.refID);

@@ -137,6 +137,10 @@ public class MapTests
 		EnemyHandler enemies = ((GameObject)Object.Instantiate(ResourceCache.GetEnemyHandlerPrefab())).GetComponent<EnemyHandler>();
 		HeroInstance hero = ((GameObject)Object.Instantiate(ResourceCache.GetHeroPrefab())).GetComponent<HeroInstance>();
 		MapGenerator generator = new GameObject("MapGenerator").AddComponent<MapGenerator>();
+		// The level's shop keeper looks up the SceneLoader as it wakes.
+		GameObject loader = new GameObject("SceneLoader");
+		loader.tag = "SceneLoader";
+		loader.AddComponent<SceneLoader>();
 		map.enemyHandler = enemies;
 		map.hero = hero;
 

@@ -180,14 +180,15 @@ public class SettingsCreditsSoundTests
 		Assert.Contains(("Play_MusicGrassExplore", audio), AkSoundEngine.PostedEvents);
 		Assert.Equal(50f, AkSoundEngine.RTPCValues["MusicVolume"]);
 
-		// The player clicks the nearest enemy until it is dead: the hero walks up and fights it.
+		// The player clicks the nearest enemy until one is dead and none is alert: the hero walks up and fights.
 		MapInstance map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
 		HeroInstance hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
 		InputHandler input = hero.transform.Find("Map Camera").GetComponent<InputHandler>();
-		MapCoordinate start = hero.GetComponent<LocatableObject>().location;
-		EnemyInstance enemy = map.enemyHandler.enemies.OrderBy(e => MapCoordinate.CalculateManhattanDistanceBetweenCoordinates(e.GetComponent<LocatableObject>().location, start)).First();
-		for (int turn = 0; turn < 30 && enemy.aiState != EnemyAIState.Dead; turn++)
+		List<EnemyInstance> enemies = new List<EnemyInstance>(map.enemyHandler.enemies);
+		for (int turn = 0; turn < 60 && (enemies.TrueForAll(e => e != null) || enemies.Exists(e => e != null && e.aiState == EnemyAIState.Alert)); turn++)
 		{
+			MapCoordinate at = hero.GetComponent<LocatableObject>().location;
+			EnemyInstance enemy = enemies.Where(e => e != null).OrderBy(e => MapCoordinate.CalculateManhattanDistanceBetweenCoordinates(e.GetComponent<LocatableObject>().location, at)).First();
 			input.OnMapClicked(enemy.GetComponent<LocatableObject>().location);
 			EngineHost.Run(1.5f);
 		}

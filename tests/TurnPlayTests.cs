@@ -229,9 +229,10 @@ public class TurnPlayTests
 	}
 
 	[Fact]
-	public void UsingTheTeleporterSavesTheDeeperRunShowsTheResultsAndTheOnwardButtonLoadsTheNextLevel()
+	public void UsingTheTeleporterWithAPupSavesTheDeeperRunShowsTheResultsAndTheOnwardButtonLoadsTheNextLevel()
 	{
-		string saves = OpenLevel("level");
+		string saves = OpenLevel("level", "{hero : {skin : HeroRig, location : (0;0), levelDepth : 1, health : 100, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : [], "
+			+ "companion : {name : Pup, enemyName : Pup, distanceFound : 1, distanceTravelledTogether : 0}}}");
 		HeroInstance hero = Hero();
 		MapCoordinate teleporter = Location(Map().teleporter.transform);
 
@@ -250,10 +251,12 @@ public class TurnPlayTests
 
 		EngineHost.Run(3f);
 		Assert.Equal("Distance travelled: 1", GameObject.Find("LevelEndUI(Clone)/Camera/Anchor (Center)/Window/Distance").GetComponent<UILabel>().text);
+		Assert.Equal("Pup", GameObject.Find("LevelEndUI(Clone)/Camera/Anchor (Center)/Window/CompanionPanel/Name").GetComponent<UILabel>().text);
 		EngineHost.Click(OnwardButton());
 		EngineHost.Run(2f);
 		Assert.Equal(new List<string> { "level", "loadscreen", "level" }, EngineHost.LoadedScenes);
 		Assert.Equal(2, Hero().levelDepth);
+		Assert.Equal("Pup", Hero().companion.name);
 		Assert.Empty(EngineHost.Log.FindAll(line => line.StartsWith("[error]")));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

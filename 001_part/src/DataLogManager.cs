@@ -359,7 +359,7 @@ public class DataLogManager : MonoBehaviour {
 
 				armorList.Add(new DataLogEntry(itemRefID, loc.Get(itemRefID+"_name"),itemStats, itemDataArray[j].spriteName,i));
 			}
-			else if(((itemDataArray[j].itemType == ItemType.Consumable) || itemDataArray[j].itemType == ItemType.Pet) && itemDataArray[j].ShippableItem)
+			else if(((itemDataArray[j].itemType == ItemType.Potion) || itemDataArray[j].itemType == ItemType.Pet) && itemDataArray[j].ShippableItem)
 			{
 				consumablesList.Add(new DataLogEntry(itemRefID, loc.Get(itemRefID+"_name"),loc.Get(itemRefID + "_desc"), itemDataArray[j].spriteName,i));
 				// allConsumables is static and never cleared, so this guard stops a duplicate-key
