@@ -89,11 +89,11 @@ public class HubShopTests
 		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 2, health : 50, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : ["
 			+ "{itemData : item_pipe, amount : 1, turnsTilCharge : 0, currentCharges : 1}, {itemData : item_blade, amount : 1, turnsTilCharge : 0, currentCharges : 1}, {itemData : item_jumpsuit, amount : 1, turnsTilCharge : 0, currentCharges : 1}], discoveredItems : []}}", "elephant"));
 		// Earlier runs left 40 crystals and, with the two consumables known from the start, six
-		// entries in the saved data log, a found medkit among them: research level 2, whose reward
-		// unlocks the crystal shop's fixed item.
+		// entries in the saved data log: research level 2, whose reward unlocks the crystal shop's
+		// fixed item. With only two consumables known, each restock reads the data log again.
 		File.WriteAllText(Path.Combine(saves, DataLogManager.SaveFileName),
-			StringCipher.Encrypt("{crystal : 40, gekkoCredits : 0, WeaponList : [{RefID : item_pipe, Status : 2}, {RefID : item_blade, Status : 2}], ArmorList : [{RefID : item_jumpsuit, Status : 2}], "
-				+ "ConsumablesList : [{RefID : item_medkit, Status : 2}]}", "elephant"));
+			StringCipher.Encrypt("{crystal : 40, gekkoCredits : 0, WeaponList : [{RefID : item_pipe, Status : 2}, {RefID : item_blade, Status : 2}], "
+				+ "ArmorList : [{RefID : item_jumpsuit, Status : 2}, {RefID : item_plating, Status : 2}]}", "elephant"));
 		Scenes.Open("hubscene");
 		EngineHost.Run(1f);
 		HeroInstance hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
