@@ -303,15 +303,18 @@ public class ItemEffectTests
 		Assert.True(hero.Health <= health - 5);
 		Assert.True(WaitTurnsUntil(() => map.GetTile(acid).groundEffect == null, 3));
 
-		// A fire bomb on the grass: the fire spreads to flammable neighbours, leaves ash and burns out.
+		// A fire bomb on the grass: the fire spreads to flammable neighbours, burns the items lying there away, leaves ash and burns out.
 		hero.AddToInventory(new ItemInstance { itemData = ResourceCache.GetItemData("item_firebomb"), currentCharges = 1 });
 		EngineHost.Run(1f);
 		TileInstance burning = FreeTileAt(HeroAt, 3, 4);
+		List<ItemPlaceable> dropped = map.GetNeighbouringEmptyTiles(burning.coordinates).Where(tile => tile.terrainData.isFlammable && tile.blight == null).Select(tile => LayItem("item_acid", tile.coordinates, 1, 1)).ToList();
 		ThrowAt("item_firebomb", burning.coordinates);
 		Assert.IsType<Fire>(burning.groundEffect);
 		Assert.True(WaitTurnsUntil(() => burning.terrainData.refID == "Ash", 4));
 		Assert.Contains(map.GetNeighbouringTiles(burning.coordinates), tile => tile.groundEffect is Fire);
-		Assert.True(WaitTurnsUntil(() => burning.groundEffect == null, 8));
+		EngineHost.Run(1f);
+		Assert.Contains(dropped, item => item == null);
+		Assert.True(WaitTurnsUntil(() => burning.groundEffect == null && map.GetNeighbouringTiles(burning.coordinates).All(tile => !(tile.groundEffect is Fire)), 15));
 
 		// By now the blight has grown rings around its origin.
 		foreach (TileInstance tile in map.GetNeighbouringTiles(origin).Where(tile => (tile.GetMovementMask(false) & MovementMode.Walking) != 0))
