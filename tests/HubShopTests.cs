@@ -220,6 +220,23 @@ public class HubShopTests
 		string global = StringCipher.Decrypt(File.ReadAllText(Path.Combine(TestHome.SaveFolder(System.Environment.SpecialFolder.Personal), SceneLoader.globalDataFileName)), "elephant");
 		Assert.Contains("heroName : Vera", global);
 		Assert.Contains("class : Exile", global);
+
+		// Her training window shows her ability's heal at her ability level.
+		EngineHost.Click(GameObject.Find("Stats Panel"));
+		Assert.Equal("Heal: 10", GameObject.Find("Level Up Windows/Ability Level/Label").GetComponent<UILabel>().text);
+		EngineHost.Click(GameObject.Find("Level Up Windows/Close Button"));
+
+		// She takes the teleporter's mission; in the level her class ability heals her by that amount.
+		WalkUpAndInteract(hero, map.teleporter.GetComponent<PlaceableObjectInstance>(), () => loader.missionSelectObject.activeSelf);
+		EngineHost.Run(0.5f);
+		EngineHost.Click(loader.missionSelectObject.transform.Find("Window/Scroll/Grid").GetChild(0).GetComponent<MissionInfoLogic>().goButton);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "level", 10f));
+		EngineHost.Run(1f);
+		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
+		Assert.Equal("Vera", hero.heroName);
+		hero.Health = hero.MaxHealth - 30;
+		EngineHost.Click(GameObject.Find("Anchor (Bottom)/Class Ability Button"));
+		Assert.Equal(hero.MaxHealth - 20, hero.Health);
 		Assert.True(EngineHost.ErrorCount == 0, Errors());
 	}
 }
