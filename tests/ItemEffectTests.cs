@@ -10,10 +10,20 @@ public class ItemEffectTests
 	MapInstance map;
 	InputHandler input;
 
-	/// <summary>A fresh home past the tutorial, the level opened and settled.</summary>
-	void OpenLevel()
+	/// <summary>A fresh home past the tutorial (or, on a first run, a fresh one with its save folders), the level opened and settled.</summary>
+	void OpenLevel(bool firstRun = false)
 	{
-		TestHome.PastTutorial();
+		if (firstRun)
+		{
+			TestHome.Fresh();
+			TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
+			TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
+			MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		}
+		else
+		{
+			TestHome.PastTutorial();
+		}
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();
@@ -388,15 +398,27 @@ public class ItemEffectTests
 	[Fact]
 	public void SteppingOnAShrineOpensItsEventAndTheChosenOptionIsRolledAppliedAndAcknowledged()
 	{
-		OpenLevel();
+		// A first run: the level opens with the tutorial's start message, which holds the turns while it is up.
+		OpenLevel(true);
+		MapCoordinate start = HeroAt;
 		MapCoordinate spot = FreeTileAt(HeroAt, 1, 1).coordinates;
 		GameObject shrine = Place("Event Triggers/Shrine", spot);
 		EventHandler events = map.eventHandler;
 		EventPanelHandler panel = GameObject.FindGameObjectWithTag("UIRoot").GetComponent<UIRootManager>().eventPanel.GetComponent<EventPanelHandler>();
+		GameObject startMessage = GameObject.Find("Incoming Messages").GetComponent<IncomingMessageHandler>().window;
+		Assert.True(startMessage.activeSelf);
+		input.OnMapClicked(spot);
+		EngineHost.Run(1f);
+		Assert.Equal(start, HeroAt);
+		Assert.True(EngineHost.RunUntil(() => !startMessage.activeSelf, 5f));
 
-		// Stepping on it: the panel offers the two options and the turns wait.
+		// Stepping on it: the panel offers the two options and the turns wait; a map click does nothing.
 		input.OnMapClicked(spot);
 		Assert.True(EngineHost.RunUntil(() => events.state == EventState.WaitingForResponse, 10f));
+		Assert.Equal(spot, HeroAt);
+		EngineHost.Run(1f);
+		input.OnMapClicked(start);
+		EngineHost.Run(1f);
 		Assert.Equal(spot, HeroAt);
 		Assert.True(panel.window.activeSelf);
 		Assert.Equal("Leave", panel.option1Label.text);

@@ -5,8 +5,9 @@ using System.Collections.Generic;
 /// <summary>
 /// The incoming message window. Messages queue up and are shown one at a time, each until the
 /// window is clicked (SkipMessage) or displayDuration seconds pass. The hero's turns stay locked
-/// while messages are up, so a caller can wait for lockTurn to clear; a lock that was already
-/// there (an event or another window) is left in place. When the last one closes,
+/// while messages are up (held each frame, so the hero's own start cannot free them), and a caller
+/// can wait for lockTurn to clear; a lock that was already there (an event or another window) is
+/// left in place. When the last one closes,
 /// the object named by SetTarget, if any, is sent BeginAnimation.
 /// The handler's own object must stay active (it is found by name, "Incoming Messages"); the
 /// window child is what shows and hides.
@@ -21,6 +22,8 @@ public class IncomingMessageHandler : MonoBehaviour
 	private string targetName = string.Empty;
 	private bool showing = false;
 	private bool skip = false;
+	private TurnHandler turnHandler;
+	private bool lockedHere = false;
 
 	public void ShowMessage(IncomingMessageInfo message)
 	{
@@ -61,10 +64,18 @@ public class IncomingMessageHandler : MonoBehaviour
 		}
 	}
 
+	void LateUpdate()
+	{
+		if (showing && lockedHere)
+		{
+			turnHandler.lockTurn = true;
+		}
+	}
+
 	private IEnumerator ShowQueue()
 	{
-		TurnHandler turnHandler = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>().turnHandler;
-		bool lockedHere = !turnHandler.lockTurn;
+		turnHandler = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>().turnHandler;
+		lockedHere = !turnHandler.lockTurn;
 		turnHandler.lockTurn = true;
 		window.SetActive(true);
 
