@@ -199,16 +199,38 @@ public class DataLogMissionTests
 		Assert.True(card.dailyChallengeStatusLabel.gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void AFinishedDailyChallengeAwardsCrystalsAMedalAndItsKitAndReturnsToTheHub()
+	/// <summary>A run of the mission saved at its last depth (10), the level opened and its first banner closed.</summary>
+	static HeroInstance OpenLastLevel(string missionIndex)
 	{
-		string saves = BootedHome("Mission_Daily", DateTime.Today.ToString(), 1);
-		// A run of the daily challenge saved at its last depth.
+		string saves = BootedHome(missionIndex, DateTime.Today.ToString(), 1);
 		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 10, health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		ClickBanner("Continue");
-		HeroInstance hero = Hero();
+		return Hero();
+	}
+
+	[Fact]
+	public void AFinishedMissionIsRecordedAndAFinishedDailyChallengeAwardsCrystalsAMedalAndItsKitBothBackToTheHub()
+	{
+		// The plain mission's last teleporter: its complete panel, recorded for the selector, and back to the hub.
+		HeroInstance hero = OpenLastLevel("Mission_Survey");
+		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(hero.gameObject);
+		EngineHost.Run(3f);
+		GameObject complete = GameObject.Find("Mission Complete/Window");
+		Assert.Equal("Mission Complete", complete.transform.Find("Title").GetComponent<UILabel>().text);
+		EngineHost.Click(complete.transform.Find("Return").gameObject);
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "hubscene", 10f));
+		EngineHost.Run(1f);
+		Assert.Equal(new[] { "level", "hubloadscreen", "hubscene" }, EngineHost.LoadedScenes);
+		NoErrors();
+		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(Hero().gameObject);
+		EngineHost.Run(0.5f);
+		Assert.True(GameObject.FindGameObjectWithTag("MissionSelector").GetComponent<MissionSelectorManager>().missions.Find(mission => mission.refID == "Mission_Survey").hasReceivedFirstReward);
+		NoErrors();
+
+		// The daily challenge's.
+		hero = OpenLastLevel("Mission_Daily");
 		int crystals = hero.Crystal;
 
 		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(hero.gameObject);
