@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 18-20: the shops, the real-money store and the clone vat, played through their panels' buttons.</summary>
+/// <summary>Jobs 18-20b: the shops, the real-money store, the clone vat and the pet vat, played through their panels' buttons.</summary>
 public class HubShopTests
 {
 	/// <summary>A fresh home with a boot save past the tutorial.</summary>
@@ -177,7 +177,7 @@ public class HubShopTests
 	}
 
 	[Fact]
-	public void TheCloneVatMakesThePickedCloneTheHeroAndALockedOneCannotBeTaken()
+	public void TheCloneVatMakesThePickedCloneTheHeroALockedOneCannotBeTakenAndThePetVatClosesBackToPlay()
 	{
 		BootedHome();
 		TutorialManagerLogic.instance = null;
@@ -221,7 +221,20 @@ public class HubShopTests
 		Assert.Contains("heroName : Vera", global);
 		Assert.Contains("class : Exile", global);
 
-		// Her training window shows her ability's heal at her ability level.
+		// The pet vat's panel opens with the turns locked; Escape, then its Close button, close it.
+		PlaceableObjectInstance petVat = map.placeableObjects.Find(placeable => placeable.GetComponent<PetVatSpawner>() != null);
+		WalkUpAndInteract(hero, petVat, () => loader.petCloneUIObject.activeSelf);
+		Assert.True(hero.turnHandler.lockTurn);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Step();
+		EngineHost.ReleaseKey(KeyCode.Escape);
+		Assert.False(loader.petCloneUIObject.activeSelf);
+		Assert.False(hero.turnHandler.lockTurn);
+		WalkUpAndInteract(hero, petVat, () => loader.petCloneUIObject.activeSelf);
+		EngineHost.Click(loader.petCloneUIObject.transform.Find("Camera/CloningVatPanel/Close Button").gameObject);
+		Assert.False(loader.petCloneUIObject.activeSelf);
+
+		// Her training window (the HUD answers again) shows her ability's heal at her ability level.
 		EngineHost.Click(GameObject.Find("Stats Panel"));
 		Assert.Equal("Heal: 10", GameObject.Find("Level Up Windows/Ability Level/Label").GetComponent<UILabel>().text);
 		EngineHost.Click(GameObject.Find("Level Up Windows/Close Button"));
