@@ -11,14 +11,12 @@ public class SettingsCreditsSoundTests
 
 	/// <summary>
 	/// A fresh home with the save folders and a boot save past the tutorial, the statics the scenes
-	/// share set back and the sound and analytics records cleared; returns the Personal save folder.
+	/// share set back (TestHome) and the sound and analytics records cleared; returns the Personal save folder.
 	/// </summary>
 	static string BootedHome()
 	{
 		string saves = TestHome.PastTutorial();
 		AudioManager.instance = null;
-		UIRootManager.CoverUIOpen = false;
-		SceneLoader.BlockKeyboardInput = false;
 		AkSoundEngine.PostedEvents.Clear();
 		AkSoundEngine.RTPCValues.Clear();
 		FlurryReporter.LoggedEvents.Clear();

@@ -9,8 +9,11 @@ using Xunit;
 /// </summary>
 public static class TestHome
 {
+	/// <summary>Also sets back the statics the scenes share, as a new process starts with them.</summary>
 	public static string Fresh()
 	{
+		UIRootManager.CoverUIOpen = false;
+		SceneLoader.BlockKeyboardInput = false;
 		string home = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(home);
 		Directory.CreateDirectory(Path.Combine(home, ".config"));
