@@ -15,7 +15,6 @@ public class MissionCompleteHandler : MonoBehaviour
 		window.SetActive(true);
 		PlayerPrefs.SetInt(MissionSelectorManager.currentMissionInfo.refID + "_missionComplete", 1);
 		PlayerPrefs.Save();
-		AudioManager.TriggerEvent("Play_StingerHooray", null);
 	}
 
 	public void ReturnToHub()
