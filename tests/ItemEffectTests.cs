@@ -10,20 +10,13 @@ public class ItemEffectTests
 	MapInstance map;
 	InputHandler input;
 
-	/// <summary>A fresh home past the tutorial (or, on a first run, a fresh one with its save folders), the level opened and settled.</summary>
+	/// <summary>A fresh home past the tutorial (or a first run's), the level opened and settled.</summary>
 	void OpenLevel(bool firstRun = false)
 	{
 		if (firstRun)
-		{
-			TestHome.Fresh();
-			TestHome.SaveFolder(System.Environment.SpecialFolder.ApplicationData);
-			TestHome.SaveFolder(System.Environment.SpecialFolder.Personal);
-			MissionSelectorManager.currentMissionInfo = new MissionInfo();
-		}
+			TestHome.FirstRun();
 		else
-		{
 			TestHome.PastTutorial();
-		}
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		hero = GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroInstance>();

@@ -24,20 +24,30 @@ public static class TestHome
 	}
 
 	/// <summary>
-	/// A fresh home past the tutorial: both save folders and a boot save naming the mission, with no
-	/// mission carried over from an earlier test. Returns the Personal save folder.
+	/// A first run's home: both save folders, no boot save yet, and no mission carried over from an
+	/// earlier test. Returns the Personal save folder.
 	/// </summary>
-	public static string PastTutorial(string missionIndex = "")
+	public static string FirstRun()
 	{
 		Fresh();
 		SaveFolder(System.Environment.SpecialFolder.ApplicationData);
+		MissionSelectorManager.currentMissionInfo = new MissionInfo();
+		return SaveFolder(System.Environment.SpecialFolder.Personal);
+	}
+
+	/// <summary>
+	/// A first run's home past the tutorial: a boot save naming the mission. Returns the Personal
+	/// save folder.
+	/// </summary>
+	public static string PastTutorial(string missionIndex = "")
+	{
+		string saves = FirstRun();
 		BootSaveData save = new BootSaveData();
 		save.finishedTutorial = 1;
 		save.finishedTutorialMap = 1;
 		save.currentMissionIndex = missionIndex;
 		save.Save();
-		MissionSelectorManager.currentMissionInfo = new MissionInfo();
-		return SaveFolder(System.Environment.SpecialFolder.Personal);
+		return saves;
 	}
 
 	public static string SaveFolder(System.Environment.SpecialFolder folder)
