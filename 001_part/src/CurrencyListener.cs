@@ -37,9 +37,9 @@ public class CurrencyListener : MonoBehaviour
 			if (displayTime < displayDuration)
 			{
 				displayTime += Time.deltaTime;
-				// The count uses elapsed seconds as the lerp factor. For example, 100 to 200 shows
-				// 140 after 0.4 s.
-				int num = Mathf.FloorToInt(Mathf.Lerp(lastAmount, actualAmount, displayTime));
+				// The count uses the elapsed share of displayDuration as the lerp factor. For
+				// example, 100 to 200 shows 150 after 0.4 s.
+				int num = Mathf.FloorToInt(Mathf.Lerp(lastAmount, actualAmount, displayTime / displayDuration));
 				label.text = num.ToString();
 			}
 			else
@@ -63,7 +63,7 @@ public class CurrencyListener : MonoBehaviour
 			// With a duration of zero, t becomes infinity and the loop ends after one frame
 			// showing actualValue.
 			t += Time.deltaTime / duration;
-			int tempValue = Mathf.FloorToInt(Mathf.Lerp(lastAmount, actualValue, t));
+			int tempValue = Mathf.FloorToInt(Mathf.Lerp(currentValue, actualValue, t));
 			label.text = tempValue.ToString();
 			yield return null;
 		}
