@@ -39,7 +39,8 @@ public class HealthListener : MonoBehaviour {
 		if (lastHealth != hero.health)
 		{
 			// Starts from the bar's current value, so a change arriving mid-tween carries on from
-			// where the bar is.
+			// where the bar is. The tweens of an earlier change stop first.
+			StopAllCoroutines();
 			StartCoroutine(TweenHealthBar(slider.sliderValue, 0.2f));
 			StartCoroutine(TweenLabel(lastHealth, 0.5f));
 			
@@ -54,7 +55,7 @@ public class HealthListener : MonoBehaviour {
 		while(t < 1)
 		{
 			t += Time.deltaTime/duration;
-			int tempValue = Mathf.FloorToInt(Mathf.Lerp(lastHealth, (float)hero.health, t/duration));
+			int tempValue = Mathf.FloorToInt(Mathf.Lerp(lastHealth, (float)hero.health, t));
 			label.text = tempValue + "/" + hero.maxHealth;
 			yield return null;
 		}
