@@ -59,15 +59,15 @@ public class HeroInstance : BaseCharacterInstance
             {
                 return "<10";
             }
-            if (Health < 20)
+            if (Health <= 20)
             {
                 return "11-20";
             }
-            if (Health < 40)
+            if (Health <= 40)
             {
                 return "21-40";
             }
-            if (Health < 60)
+            if (Health <= 60)
             {
                 return "41-60";
             }
@@ -151,9 +151,10 @@ public class HeroInstance : BaseCharacterInstance
         get { return maxHealth; }
         set
         {
+            int dif = value - maxHealth;
             maxHealth = value;
-            // The sound follows the sign of the new maximum, not whether it rose or fell.
-            if (value > 0)
+            // The stat-down sound plays only when the maximum falls.
+            if (dif >= 0)
             {
                 AudioManager.TriggerEvent("Play_UIStatUp", gameObject);
             }
@@ -243,6 +244,7 @@ public class HeroInstance : BaseCharacterInstance
 			{
 				AudioManager.TriggerEvent("Play_UIStatDown", gameObject);
 			}
+            OnHeroChanged();
 		}
 	}
     
@@ -2055,6 +2057,7 @@ public class HeroInstance : BaseCharacterInstance
     public void DropItem(ItemInstance item)
     {
         // Only one item leaves a stack. The last one removes the entry.
+        int index = inventory.IndexOf(item);
         if (item.amount > 1)
         {
             item.amount--;
@@ -2071,9 +2074,9 @@ public class HeroInstance : BaseCharacterInstance
             TileInstance tileOnHero = map.GetTile(location);
             TileInstance dropTile;
             // Items drop on the hero's tile unless an object already stands there. In that case
-            // the first empty neighbouring tile is used. With none free, nothing spawns and the
-            // method returns early, after the item has already left the inventory and without
-            // taking a turn.
+            // the first empty neighbouring tile is used. With none free, nothing spawns, an item
+            // taken from the inventory goes back and the method returns early without taking a
+            // turn.
             if (tileOnHero.placeableObjectInstance == null)
             {
                 dropTile = tileOnHero;
@@ -2088,6 +2091,10 @@ public class HeroInstance : BaseCharacterInstance
                 else
                 {
                     Debug.Log("No valid tiles!");
+                    if (inventory.Contains(item))
+                        item.amount++;
+                    else if (index >= 0)
+                        inventory.Insert(index, item);
                     return;
                 }
             }
@@ -2323,8 +2330,8 @@ public class HeroInstance : BaseCharacterInstance
         {
             // The XP setter always stores zero, so through the shown code this ratio only ever
             // sees xp == 0. Levels past the table's end read its last step.
-            int step = Mathf.Min(level, levelUp.Count - 1);
-            return ((xp - levelUp[step - 2]) / (float)(levelUp[step] - levelUp[step - 1]));
+            int step = Mathf.Min(level, levelUp.Count);
+            return ((xp - levelUp[step - 2]) / (float)(levelUp[step - 1] - levelUp[step - 2]));
         }
     }
 
