@@ -273,6 +273,7 @@ public class IAPItemHandler : MonoBehaviour {
 	
 	private IEnumerator StartCostumeAnim()
 	{
+		origPos = itemSprite.transform.localPosition;
 		for(int i = 0; i < animSprites.Count && i < animSpriteObjs.Count; i++)
 		{
 			animSpriteObjs[i].SetActive(true);
