@@ -166,6 +166,13 @@ public class HubTests
 		Assert.Equal(2, juice.amount);
 		Assert.Equal(1, hero.inventory.Find(item => item.itemData.refID == "item_juice").amount);
 		Assert.Contains("item_juice, amount : 2", StringCipher.Decrypt(File.ReadAllText(metaSave), "elephant"));
+		// The info window's button labelled take takes one more: the stored stack goes down by one.
+		EngineHost.Hover(kit.itemList.Find(slot => slot.itemStack == juice).gameObject, true);
+		Assert.Equal("Take", kit.itemInfoWindow.button1.text);
+		EngineHost.Click(kit.itemInfoWindow.UseButton);
+		EngineHost.Step();
+		Assert.Equal(1, juice.amount);
+		Assert.Equal(2, hero.inventory.Find(item => item.itemData.refID == "item_juice").amount);
 
 		// Recycle the blade (value 60): asked first, then 6 scrap and the blade leaves storage.
 		MetaGameData meta = GameObject.FindGameObjectWithTag("MetaGameData").GetComponent<MetaGameData>();

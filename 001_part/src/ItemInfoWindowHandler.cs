@@ -41,6 +41,7 @@ public class ItemInfoWindowHandler : MonoBehaviour {
 	public void SetSelectedMetaItem(UIInventoryItem item){
 		hubInventory = true;
 		SetSelectedItem(item.itemStack);		
+		UseButton.GetComponent<UIButtonMessage>().functionName = "TakeItem";
 		DropButton.GetComponent<UIButtonMessage>().functionName = "RecycleItemButtonPressed";
 		button2.text = Localization.instance.Get("survival_recycle");
 		button1.text = Localization.instance.Get("survival_take");
@@ -49,6 +50,7 @@ public class ItemInfoWindowHandler : MonoBehaviour {
 	public void SetSelectedMetaItem(ItemInstance itemInstance){
 		hubInventory = true;
 		SetSelectedItem(itemInstance);		
+		UseButton.GetComponent<UIButtonMessage>().functionName = "TakeItem";
 		DropButton.GetComponent<UIButtonMessage>().functionName = "RecycleItemButtonPressed";
 		button2.text = Localization.instance.Get("survival_recycle");
 		button1.text = Localization.instance.Get("survival_take");
