@@ -890,6 +890,7 @@ public class ShopPanelManager : MonoBehaviour {
                 } else {
                     switch (mysteryItem.itemData.itemType) {
                         case ItemType.Potion:
+                        case ItemType.Throwable:
                             DataLogManager.DiscoverConsumable(mysteryItem.itemData.refID);
                             break;
                         case ItemType.Armor:
