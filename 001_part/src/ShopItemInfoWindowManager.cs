@@ -24,6 +24,7 @@ public class ShopItemInfoWindowManager : MonoBehaviour
 		{
 			return;
 		}
+		amountLabel.enabled = true;
 		amountLabel.text = "x" + item.amount.ToString();
 		descriptionLabel.text = Localization.Localize(item.itemData.refID + "_desc");
 		string statsLine = string.Empty;
