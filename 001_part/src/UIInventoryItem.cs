@@ -194,7 +194,7 @@ public class UIInventoryItem : MonoBehaviour
 		this.isOver = isOver;
 		// The highlight check stops a repeated hover from reselecting the slot and clearing other
 		// highlights again.
-		if (!ignoreClicks && target != null && isOver && !highlight.activeSelf)
+		if (!ignoreClicks && target != null && isOver && !(highlight && highlight.activeSelf))
 		{
 			if (hoverMenu)
 				hoverMenu.gameObject.SetActive(true);
