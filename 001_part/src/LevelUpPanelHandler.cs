@@ -520,8 +520,8 @@ public class LevelUpPanelHandler : MonoBehaviour
 				}
 				
 				healthCostLabel.text = healthCost.ToString();
-				// The preview adds 5 to current health, not to the maximum.
-				healthNextLabel.text = (hero.Health + 5).ToString();
+				// The preview adds 5 to the maximum, which the purchase also heals to.
+				healthNextLabel.text = (hero.MaxHealth + 5).ToString();
 			}
 			healthCurrentLabel.text = hero.Health.ToString();
 			className.text = " - " + Localization.instance.Get(hero.classData.name + "_class_name");
@@ -640,27 +640,27 @@ public class LevelUpPanelHandler : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Clamped to 5 here although the panel stops offering it at 4. Cost is taken after the
-	/// increment, so it is charged at the new level's price.
+	/// Clamped to 5 here although the panel stops offering it at 4. Cost is taken before the
+	/// increment, so it is charged at the price the panel shows.
 	/// </summary>
 	private void IncreaseAbilityLevel()
 	{
+		hero.Scrap -= levelCost;
 		hero.abilityLevel++;
 		hero.abilityLevel = hero.abilityLevel <= 5 ? hero.abilityLevel : 5;
-		hero.Scrap -= levelCost;
 		OnUpgradeFinished();
 	}
 	
 	private void IncreaseAbilityUses()
 	{
-		// Uses are refilled to the new maximum; cost is taken after the increment, at the next
-		// use's price.
+		// Uses are refilled to the new maximum; cost is taken before the increment, at the price
+		// the panel shows.
+		hero.Scrap -= useCost;
 		hero.maxAbilityUses++;
 		hero.maxAbilityUses = hero.maxAbilityUses <= 5 ? hero.maxAbilityUses : 5;
 		
 		hero.abilityUses = hero.maxAbilityUses;
 
-		hero.Scrap -= useCost;
 		OnUpgradeFinished();
 	}
 }
