@@ -126,6 +126,12 @@ public class HubTests
 		EngineHost.Run(2f);
 		Assert.Equal(crystals, hero.Crystal);
 		Assert.Single(meta.metaInventory);
+
+		// The same item invented again is stored as an item of its own beside the first.
+		EngineHost.Click(inventor.inventButtons[0]);
+		Assert.True(EngineHost.RunUntil(() => inventor.inventorWindow.activeSelf, 5f));
+		Assert.Equal(invented, meta.metaInventory[0].itemData);
+		Assert.NotSame(meta.metaInventory[0], meta.metaInventory[1]);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 

@@ -162,7 +162,9 @@ public class HUBInventorManager : MonoBehaviour {
 			index = Random.Range(0, itemList.Count); 
 			itemStack = itemList[index].item; 
 		}
-		// The chosen stack is reset to one fresh copy with full charges before it is handed out.
+		// The chosen stack is copied, so the table's own instance is never handed out, and reset to
+		// one with full charges.
+		itemStack = itemStack.Clone();
 		itemStack.amount = 1;
 		itemStack.currentCharges = itemStack.itemData.maxCharges;
 		itemStack.turnsTilCharge = itemStack.itemData.turnsBetweenCharges;
@@ -356,11 +358,11 @@ public class HUBInventorManager : MonoBehaviour {
 	private ItemInstance GetItem(){
 		ItemInstance item;
 		float chanceForNew = GetNewItemChance();
-		// Int Random.Range excludes its max, so Count - 1 never selects the last entry.
+		// Int Random.Range excludes its max, so Count reaches every entry.
 		if(chanceForNew != 0 && Random.Range(0.0f, 100.0f) >= chanceForNew){
-			item = foundItemsList[Random.Range(0, foundItemsList.Count - 1)].item;
+			item = foundItemsList[Random.Range(0, foundItemsList.Count)].item;
 		} else {
-			InventionTableElement tableElement = notFoundItemsList[Random.Range(0, notFoundItemsList.Count - 1)];
+			InventionTableElement tableElement = notFoundItemsList[Random.Range(0, notFoundItemsList.Count)];
 			item = tableElement.item;
 			// Moving the element keeps the found and not-found lists disjoint.
 			notFoundItemsList.Remove(tableElement);
