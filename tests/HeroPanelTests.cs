@@ -85,13 +85,16 @@ public class HeroPanelTests
 		Assert.Equal(10, hero.level);
 		Assert.Equal(44, hero.Scrap);
 
-		// An ability use and an ability level each cost the price shown (their buttons' message).
+		// An ability use and an ability level each cost the price shown on their buttons.
 		hero.Scrap = 600;
+		EngineHost.Click(GameObject.Find("Level Up Windows/Close Button"));
+		EngineHost.Step();
+		EngineHost.Click(GameObject.Find("Stats Panel"));
 		Assert.Equal("250", Text("Level Up Windows/Ability Uses/Cost"));
 		Assert.Equal("250", Text("Level Up Windows/Ability Level/Cost"));
-		GameObject.Find("Level Up Panel").SendMessage("IncreaseAbilityUses");
+		EngineHost.Click(GameObject.Find("Level Up Windows/Ability Uses"));
 		Assert.Equal(350, hero.Scrap);
-		GameObject.Find("Level Up Panel").SendMessage("IncreaseAbilityLevel");
+		EngineHost.Click(GameObject.Find("Level Up Windows/Ability Level"));
 		Assert.Equal(100, hero.Scrap);
 		Assert.Equal(1, hero.abilityLevel);
 
