@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Adds the configured bits to a character's obstacle break mask and subtracts them on expiry or
+/// Sets the configured bits in a character's obstacle break mask and clears them on expiry or
 /// removal.
 /// </summary>
 public class ChangeObstacleBreakMask : Effect {
@@ -13,11 +13,10 @@ public class ChangeObstacleBreakMask : Effect {
 
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
 		
-		Debug.LogWarning(character.obstacleBreakMask + " + " + obstacleBreakMask + " = " + (ObstacleType)((int)character.obstacleBreakMask + (int)obstacleBreakMask));
+		Debug.LogWarning(character.obstacleBreakMask + " | " + obstacleBreakMask + " = " + (ObstacleType)((int)character.obstacleBreakMask | (int)obstacleBreakMask));
 
-		// Integer addition, not bitwise OR, so applying twice adds the value twice; with 2 and 2
-		// the mask becomes 4, not 2.
-		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask + (int)obstacleBreakMask);
+		// Bitwise OR, so applying twice leaves the mask as after once.
+		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask | (int)obstacleBreakMask);
 	}
 	
 	public override void OnEffectTick(GameObject target, GameObject src) {
@@ -25,25 +24,24 @@ public class ChangeObstacleBreakMask : Effect {
 		
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
 		
-		Debug.LogWarning(character.obstacleBreakMask + " + " + obstacleBreakMask + " = " + (ObstacleType)((int)character.obstacleBreakMask + (int)obstacleBreakMask));
+		Debug.LogWarning(character.obstacleBreakMask + " | " + obstacleBreakMask + " = " + (ObstacleType)((int)character.obstacleBreakMask | (int)obstacleBreakMask));
 		
-		// Every tick adds again, so removal after several ticks subtracts only one share.
-		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask + (int)obstacleBreakMask);
+		// Every tick sets the same bits again, so one clearing on removal undoes all ticks.
+		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask | (int)obstacleBreakMask);
 	}
 	
 	public override void OnEffectExpiration(GameObject target, GameObject src) {
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
 		
-		// Subtraction mirrors the addition; it is only correct if exactly one addition is still in
-		// place.
-		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask - (int)obstacleBreakMask);
+		// Clears the bits however many times they were set.
+		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask & ~(int)obstacleBreakMask);
 	}
 	
 	public override void OnEffectRemoved(UnityEngine.GameObject target, UnityEngine.GameObject src) {
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
 		
-		Debug.LogWarning(character.obstacleBreakMask + " - " + obstacleBreakMask + " = " + ((int)character.obstacleBreakMask  - (int)obstacleBreakMask));
+		Debug.LogWarning(character.obstacleBreakMask + " & ~" + obstacleBreakMask + " = " + ((int)character.obstacleBreakMask  & ~(int)obstacleBreakMask));
 		
-		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask - (int)obstacleBreakMask);
+		character.obstacleBreakMask = (ObstacleType)((int)character.obstacleBreakMask & ~(int)obstacleBreakMask);
 	}
 }
