@@ -45,15 +45,15 @@ public class ChangeStealthEffect : Effect {
 		base.OnEffectApplied(target, src);
 		
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
-		// Stealth is added on every application and tick even when the table already holds this
-		// source.
-		character.stealth += amount;
 		
 		// The table is keyed by the effect asset's name, so each source appears at most once.
 		StealthData existingData = character.stealthTable.Find(s => s.sourceName == this.name);
 		
 		if(existingData == null) {
 			//table doesnt yet contain our source
+			// Stealth is added only with the source's entry, so a tick or second application does
+			// not add it again and removal takes back exactly what was added.
+			character.stealth += amount;
 			data.sourceName = this.name;
 			character.stealthTable.Add(data);
 		} else {
@@ -66,9 +66,7 @@ public class ChangeStealthEffect : Effect {
 	}
 	
 	public override void OnEffectTick(GameObject target, GameObject src) {
-		// Plays the sound once here and again inside OnEffectApplied.
-		base.OnEffectApplied(target, src);
-		
+		// OnEffectApplied plays the sound through the base.
 		OnEffectApplied(target, src);
 	}
 	
@@ -79,7 +77,7 @@ public class ChangeStealthEffect : Effect {
 	public override void OnEffectRemoved(GameObject target, GameObject src) {
 
 		BaseCharacterInstance character = target.GetComponent<BaseCharacterInstance>();
-		// Only one amount is subtracted regardless of how many ticks added stealth.
+		// One amount is subtracted, matching the one addition made with the table entry.
 		character.stealth -= amount;
 		StealthData stealthData = character.stealthTable.Find(s => s.sourceName == this.name);
 		
