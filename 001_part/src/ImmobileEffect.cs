@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Pins enemies in place; heroes are left untouched. The flag is cleared on expiry unless the enemy
-/// is root-immune.
+/// Pins enemies in place unless they are root-immune; heroes are left untouched. The flag is
+/// cleared on expiry unless the enemy is root-immune.
 /// </summary>
 public class ImmobileEffect : Effect
 {
@@ -19,7 +19,8 @@ public class ImmobileEffect : Effect
 			EnemyInstance enemy = target.GetComponent<EnemyInstance>();
 			
 			
-			if (!enemy.isStationary)
+			// A root-immune enemy is not pinned, so its expiry below has nothing to free.
+			if (!enemy.isStationary && !enemy.immuneToRoot)
 				enemy.isStationary = true;
 		}
 		
@@ -38,7 +39,7 @@ public class ImmobileEffect : Effect
 		{
 			EnemyInstance enemy = target.GetComponent<EnemyInstance>();
 			
-			// A root-immune enemy keeps its stationary flag, so it is never freed by this expiry.
+			// A root-immune enemy was never pinned, so its own stationary flag is left as it is.
 			if (!enemy.immuneToRoot)
 				enemy.isStationary = false;
 		}

@@ -31,6 +31,10 @@ public class StatChangeEffect : Effect
         {
             HeroInstance hero = target.GetComponent<HeroInstance>();
 
+            // Enemies and tiles have no overrides to reset.
+            if (hero == null)
+                return;
+
             // Only stats this effect touched are reset, so other overrides stay intact.
             if (this.strengthChange != 0)
                 hero.strengthOverride = 0;
