@@ -232,6 +232,10 @@ public class ItemEffectTests
 		Assert.Equal(1, Find(hero.inventory, "item_grenade").amount);
 		ThrowAt("item_grenade", near);
 		Assert.Null(Find(hero.inventory, "item_grenade"));
+		// Used on the hero himself (the target overlay leaves his tile out), a grenade without buffs blasts him too.
+		int heroHealth = hero.Health;
+		ResourceCache.GetItemData("item_grenade").UseItem(new ItemInstance { itemData = ResourceCache.GetItemData("item_grenade") }, hero.gameObject, hero.gameObject);
+		Assert.True(hero.Health < heroHealth);
 
 		// A gun fired by its number key at a highlighted enemy: the bullet flies, the enemy is hurt, a charge is spent.
 		enemy = map.enemyHandler.enemies.Last(other => other != null);

@@ -155,9 +155,9 @@ public class ItemData : ScriptableObject
 		// Decrement the amout
 		item.currentCharges--;
 
-		// Count is never negative, so every Throwable takes this branch: buffs on a Hero, effects
-		// otherwise.
-		if (itemType == ItemType.Throwable && buffs.Count >= 0)
+		// A Throwable with buffs gives them to a Hero and its effects to any other target; one
+		// without buffs applies its effects below.
+		if (itemType == ItemType.Throwable && buffs.Count > 0)
 		{
 			if (target.tag == "Hero")
 			{
@@ -295,7 +295,7 @@ public class ItemData : ScriptableObject
 		// With an empty pool the pair is default, unrevealedNameKey becomes null and spriteName
 		// stays unchanged.
 		unrevealedNameKey = spriteNamePair.Key;
-		if (spriteNamePair.Key != string.Empty && spriteNamePair.Value != string.Empty)
+		if (!string.IsNullOrEmpty(spriteNamePair.Key) && !string.IsNullOrEmpty(spriteNamePair.Value))
 		{
 			spriteName = spriteNamePair.Value;
 			// Recorded under refID, and Add throws if that key already exists.
