@@ -253,6 +253,27 @@ public class HeroPanelTests
 		boot.Load();
 		Assert.Equal(1, boot.gamePlaySave);
 		Assert.Equal(1, boot.finishedTutorialMap);
+
+		// An enemy saved alert and buffed comes back so: its buff counts and it strikes the hero beside it.
+		MapInstance map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
+		MapCoordinate heroAt = hero.GetComponent<LocatableObject>().location;
+		EnemyInstance brute = map.enemyHandler.enemies.Find(enemy => enemy.refID == "enemy_brute");
+		brute.GetComponent<LocatableObject>().location = map.GetNeighbouringEmptyTiles(heroAt).Find(tile => tile.coordinates.CalculateManhattanDistanceBetweenCoordinates(heroAt) == 1 && !tile.terrainData.isCrumbleTile).coordinates;
+		brute.AddBuff(new BuffInstance(ResourceCache.GetBuffData("buff_strength"), brute.gameObject, null));
+		brute.aiState = EnemyAIState.Alert;
+		string saved = brute.SerializeToString();
+		map.enemyHandler.enemies.Remove(brute);
+		Object.Destroy(brute.gameObject);
+		EnemyInstance loaded = EnemyInstance.DeserializeFromString(saved);
+		map.enemyHandler.enemies.Add(loaded);
+		EngineHost.Run(1f);
+		Assert.Equal(5, loaded.StrengthBonus);
+		for (int turn = 0; turn < 3 && hero.lastAttacker != loaded.gameObject; turn++)
+		{
+			hero.transform.Find("Map Camera").GetComponent<InputHandler>().OnMapClicked(heroAt);
+			EngineHost.Run(2f);
+		}
+		Assert.Same(loaded.gameObject, hero.lastAttacker);
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}
 }

@@ -289,7 +289,11 @@ public class EnemyInstance : BaseCharacterInstance
       Health = maxHealth;
     }
     map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();
-    aiBehaviour = idleBehaviour;
+    // A loaded Alert or Corrupted enemy already holds the behaviour of its state.
+    if (aiBehaviour == null)
+    {
+      aiBehaviour = idleBehaviour;
+    }
     aiBehaviour.Init(this);
 
     UIHealthBarPanel = GameObject.Find("UI Overlay Panel");
@@ -331,9 +335,9 @@ public class EnemyInstance : BaseCharacterInstance
     serializedEnemyInstance += "aiState : " + ((int)aiState).ToString() + ", ";
 
     serializedEnemyInstance += "buffs : [";
-    for (int i = 0; i < currentBuffs.Count; i++)
+    for (int i = 0; i < buffs.Count; i++)
     {
-      serializedEnemyInstance += currentBuffs[i].SerializeToString() + ", ";
+      serializedEnemyInstance += buffs[i].SerializeToString() + ", ";
     }
 
     // Trims the trailing ", " left by the last buff. With no buffs this also eats the space after
@@ -364,7 +368,7 @@ public class EnemyInstance : BaseCharacterInstance
     List<string> buffString = JSONHelper.ConvertStringToList(parsedDict["buffs"]);
     foreach (string buff in buffString)
     {
-      enemyInstance.currentBuffs.Add(BuffInstance.DeserializeFromString(buff));
+      enemyInstance.buffs.Add(BuffInstance.DeserializeFromString(buff));
     }
 
     return enemyInstance;
