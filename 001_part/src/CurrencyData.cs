@@ -21,7 +21,7 @@ public class CurrencyData : ItemData
 			HeroInstance heroInstance = picker.GetComponent<HeroInstance>();
 
 			// Some amounts of scrap...
-			int scrapAmount = Random.Range(scrapMinimum,  scrapMaximum);
+			int scrapAmount = Random.Range(scrapMinimum,  scrapMaximum + 1);
 			// Scrap grows 20% per depth level; example: 10 scrap at levelDepth 3 gives (int)(10 *
 			// 1.6) = 16.
 			heroInstance.Scrap += (int)(scrapAmount * (1f + heroInstance.levelDepth * 0.2f));
@@ -38,7 +38,7 @@ public class CurrencyData : ItemData
 			}
 
 			// Crystal...
-			int crystalAmount = Random.Range(crystalMinimum, crystalMaximum);
+			int crystalAmount = Random.Range(crystalMinimum, crystalMaximum + 1);
 			// The multiplied total is truncated toward zero, while the effect check below uses the
 			// unscaled roll.
 			heroInstance.Crystal += (int)(crystalAmount * heroInstance.crystalStandardMultiplier);
@@ -53,7 +53,7 @@ public class CurrencyData : ItemData
 			}
 
 			// Gekko...
-			int gekkoAmount = Random.Range(gekkoMinimum, gekkoMaximum);
+			int gekkoAmount = Random.Range(gekkoMinimum, gekkoMaximum + 1);
 			heroInstance.GekkoCredits += gekkoAmount;
 
 			if (gekkoAmount > 0)

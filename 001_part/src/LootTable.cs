@@ -44,8 +44,8 @@ public class LootTable : ScriptableObject
 				{
 					if (lootTable != null)
 					{
-						// Nested tables use a fresh unseeded Random, not rnd.
-						foreach (var item in lootTable.GetItems())
+						// Nested tables roll with the same rnd, so a seeded roll stays reproducible.
+						foreach (var item in lootTable.GetItems(ref rnd))
 						{
 							var newItem = item.Clone();
 							tmpList.Add(newItem);
