@@ -197,6 +197,8 @@ public class HubShopTests
 		EngineHost.Click(carousel.Find("Clone Robot(Clone)").gameObject);
 		EngineHost.Run(1f);
 		Assert.Equal(CloneState.Locked, panel.cloneCarousel.CurrentClone.state);
+		// Its flat sprite moves to the front in its own white; only the alpha changes.
+		Assert.Equal(new Color(1, 1, 1, 1), carousel.Find("Clone Robot(Clone)/CloneSprite").GetComponent<UISprite>().color);
 		Assert.False(panel.goButton.activeSelf);
 		EngineHost.Click(panel.goButton);
 		Assert.Equal("Renegade", hero.classData.name);

@@ -188,8 +188,9 @@ public class BaseClone : MonoBehaviour {
 			if(isUsingBoneAnim) {
 				boneAnim.SetMeshColor(Color.Lerp((Color)startColor, (Color)endColor, t/duration));
 			} else {
-				startColor = new Color32((byte)cloneSprite.color.r, (byte)cloneSprite.color.g, (byte)cloneSprite.color.b, startColor.a);
-				endColor = new Color32((byte)cloneSprite.color.r, (byte)cloneSprite.color.g, (byte)cloneSprite.color.b, endColor.a);
+				Color32 spriteColor = cloneSprite.color;
+				startColor = new Color32(spriteColor.r, spriteColor.g, spriteColor.b, startColor.a);
+				endColor = new Color32(spriteColor.r, spriteColor.g, spriteColor.b, endColor.a);
 				cloneSprite.color = Color.Lerp((Color)startColor, (Color)endColor, t/duration);
 			}
 			
