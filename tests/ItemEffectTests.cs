@@ -313,6 +313,16 @@ public class ItemEffectTests
 		List<ItemPlaceable> dropped = map.GetNeighbouringEmptyTiles(burning.coordinates).Where(tile => tile.terrainData.isFlammable && tile.blight == null).Select(tile => LayItem("item_acid", tile.coordinates, 1, 1)).ToList();
 		ThrowAt("item_firebomb", burning.coordinates);
 		Assert.IsType<Fire>(burning.groundEffect);
+		// An item the fire spreads to burns in the flames for their second before it is gone.
+		ItemPlaceable caught = null;
+		for (int turn = 0; turn < 4 && caught == null; turn++)
+		{
+			input.OnMapClicked(HeroAt);
+			EngineHost.RunUntil(() => (caught = dropped.Find(item => item != null && item.transform.Find("EnemyDeathFX(Clone)") != null)) != null, 3f);
+		}
+		EngineHost.Run(0.5f);
+		Assert.True(caught != null);
+		Settle();
 		Assert.True(WaitTurnsUntil(() => burning.terrainData.refID == "Ash", 4));
 		Assert.Contains(map.GetNeighbouringTiles(burning.coordinates), tile => tile.groundEffect is Fire);
 		EngineHost.Run(1f);

@@ -183,6 +183,14 @@ public class TurnPlayTests
 		Assert.Contains(loot, drop => drop.item.itemData.refID == "item_juice" && drop.name == "Item(Clone)");
 
 		Assert.NotEqual(DataLogEntry.DataEntryStatus.undiscovered, DataLogManager.enemyList.Find(entry => entry.refID == "enemy_crawler").status);
+
+		// An enemy burnt to death stays in its flames for their second before it is gone.
+		EnemyInstance burnt = map.enemyHandler.enemies.Find(e => e != null && e.aiState != EnemyAIState.Dead);
+		burnt.SendMessage("TakeDamage", new AttackEvent(hero.gameObject, burnt.Health, DamageType.Heat, false));
+		EngineHost.Run(0.5f);
+		Assert.True(burnt != null);
+		EngineHost.Run(1f);
+		Assert.True(burnt == null);
 		Assert.Empty(EngineHost.Log.FindAll(line => line.StartsWith("[error]")));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

@@ -423,9 +423,7 @@ public class BaseAnimManager : MonoBehaviour {
 		
 		playingDeathAnim = true;
 		float t = 0f;
-	    // This waits clip.length divided by frameRate seconds, not the clip length itself. The
-	    // same pattern is used in Blight, Poison, Capture and Freeze.
-	    while(t < deathFireAnim.animation.clip.length / deathFireAnim.animation.clip.frameRate)
+	    while(t < deathFireAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -446,7 +444,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathBlightAnim.animation.clip.length / deathBlightAnim.animation.clip.frameRate)
+	    while(t < deathBlightAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -468,7 +466,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathPoisonAnim.animation.clip.length / deathPoisonAnim.animation.clip.frameRate)
+	    while(t < deathPoisonAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -490,7 +488,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathCaptureAnim.animation.clip.length / deathCaptureAnim.animation.clip.frameRate)
+	    while(t < deathCaptureAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -556,7 +554,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathIceAnim.animation.clip.length / deathIceAnim.animation.clip.frameRate)
+	    while(t < deathIceAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;

@@ -81,8 +81,7 @@ public class PlaceableObjectInstance : MonoBehaviour
 		deathFireAnim.transform.localPosition = Vector3.zero;
 		renderer.enabled = false;
 		float t = 0;
-		// The wait is clip length divided by frame rate.
-		while(t < deathFireAnim.animation.clip.length / deathFireAnim.animation.clip.frameRate){ //wait for the animation to finish
+		while(t < deathFireAnim.animation.clip.length){ //wait for the animation to finish
 			t+= Time.deltaTime;
 			yield return null;
 		}
