@@ -279,6 +279,12 @@ public class TurnPlayTests
 		Assert.Equal(2, Hero().levelDepth);
 		Assert.Equal(hero.discoveredTiles, Hero().totalTiles);
 		Assert.Equal("Pup", Hero().companion.name);
+		// The teleport played backwards brings the arrived hero in: drawn above and clear at first, then in place.
+		SmoothMoves.BoneAnimation body = Hero().GetComponentInChildren<SmoothMoves.BoneAnimation>();
+		Hero().SendMessage("PlayTeleportAnimation", false);
+		Assert.True(body.mMeshColor.a < 0.5f && body.transform.localPosition.y > 50f);
+		EngineHost.Run(1f);
+		Assert.True(body.mMeshColor.a > 0.9f && body.transform.localPosition.y < 10f);
 		Assert.Empty(EngineHost.Log.FindAll(line => line.StartsWith("[error]")));
 		Assert.Equal(0, EngineHost.ErrorCount);
 	}

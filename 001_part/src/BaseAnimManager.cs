@@ -299,7 +299,7 @@ public class BaseAnimManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Stretches up to 100 units, narrows and fades over 0.5 s. When playForward is false, t starts
-	/// at duration, the loop is skipped, and the finish message is sent at once.
+	/// at duration and runs back to 0, so the unit reappears.
 	/// </summary>
 	IEnumerator Teleport(bool playForward) {
 		
@@ -315,7 +315,7 @@ public class BaseAnimManager : MonoBehaviour {
 		if(!playForward) {
 			t = duration;
 		}
-	    while(t < duration)
+	    while(playForward ? t < duration : t > 0f)
 	    {
 			// t/duration*2 saturates at half time, so the width reaches 0.01 after 0.25 s; Lerp
 			// clamps.
