@@ -244,8 +244,7 @@ public class BaseAnimManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Waits 0.3 s, then moves 30 units along x and 21 along y over 0.1 s, then returns over 0.1 s.
-	/// The return lerp starts at t=0.5, so it begins midway back. It ends snapped to zero rather
-	/// than originalPos.
+	/// It ends snapped to zero rather than originalPos.
 	/// </summary>
 	public IEnumerator KnockBack(Facing direction)
 	{
@@ -280,13 +279,13 @@ public class BaseAnimManager : MonoBehaviour {
 		//enemy forward
 		while(t < 0.5f) {
 			t += Time.deltaTime / duration;
-			boneAnimation.transform.localPosition = Vector3.Lerp(originalPos, destPos, t);
+			boneAnimation.transform.localPosition = Vector3.Lerp(originalPos, destPos, t * 2);
 			yield return 0;
 		}
 		//enemy back
 		while(t < 1f) {
 			t += Time.deltaTime / duration;
-			boneAnimation.transform.localPosition = Vector3.Lerp(destPos, originalPos, t);
+			boneAnimation.transform.localPosition = Vector3.Lerp(destPos, originalPos, t * 2 - 1);
 			yield return 0;
 		}
 		boneAnimation.transform.localPosition = Vector3.zero;
