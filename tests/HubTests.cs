@@ -105,6 +105,13 @@ public class HubTests
 		HeroInstance hero = OpenHub();
 		hero.Crystal = 30;
 		HUBInventorManager inventor = GameObject.Find("HUB Inventor Panel").GetComponent<HUBInventorManager>();
+		// Closed while the camera still pans to the machine, the window sends the camera back to the centre.
+		Transform camera = hero.transform.Find("Map Camera/Camera");
+		Vector3 centred = camera.localPosition;
+		WalkUpTo<InventorMachine>(hero, () => inventor.inventorWindow.activeSelf);
+		EngineHost.Click(inventor.inventorWindow.transform.Find("Close").gameObject);
+		EngineHost.Run(1f);
+		Assert.Equal(centred, camera.localPosition);
 		WalkUpTo<InventorMachine>(hero, () => inventor.inventorWindow.activeSelf);
 		Assert.True(inventor.inventButtons[0].collider.enabled);
 		Assert.False(inventor.inventButtons[2].collider.enabled);

@@ -139,6 +139,8 @@ public class CameraSetup : MonoBehaviour {
 		recentPosition = cameras[0].transform.localPosition;
 		
 		while (Time.time-t < duration){
+			// ResetCamera clears newTarget, which ends this move so it cannot undo the reset.
+			if(!newTarget) yield break;
 			for(int i=0; i<cameras.Length; i++){
 				// Lerps toward the posOffset field rather than the argument, so a later
 				// SetNewTarget redirects a move already running.
@@ -158,6 +160,7 @@ public class CameraSetup : MonoBehaviour {
 		float duration = .3f;
 				
 		while (Time.time-t < duration){
+			if(newTarget) yield break;
 			for(int i=0; i<cameras.Length; i++){
 				cameras[i].transform.localPosition = Vector3.Lerp (startPosition, centeredPosition, (Time.time-t)/duration);
 			}
