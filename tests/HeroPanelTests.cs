@@ -110,15 +110,17 @@ public class HeroPanelTests
 		EnemyInstance enemy = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().enemyHandler.enemies[0];
 		int health = hero.Health;
 		Transform indicators = GameObject.Find("DamageIndicators").transform;
-		int shown = indicators.childCount;
 		hero.SendMessage("TakeDamage", new AttackEvent(enemy.gameObject, health - 10, DamageType.Sharp, false));
 		EngineHost.Run(0.3f);
 		Assert.True(GameObject.Find("Low Health/Top").GetComponent<UISprite>().alpha > 0f);
+		UILabel number = indicators.GetChild(indicators.childCount - 1).GetComponent<UILabel>();
+		Assert.Equal((health - 10).ToString(), number.text);
 		EngineHost.Run(1f);
 		Assert.Equal("10/100", Text("Anchor(Top Left)/Health/Label"));
 		Assert.Equal(0.1f, GameObject.Find("Anchor(Top Left)/Health/Slider").GetComponent<UISlider>().sliderValue, 2);
-		Assert.Equal(shown + 1, indicators.childCount);
-		Assert.Equal((health - 10).ToString(), indicators.GetChild(shown).GetComponent<UILabel>().text);
+		// Each number is gone once its second is over.
+		Assert.True(number == null);
+		Assert.Equal(0, indicators.childCount);
 
 		hero.Crystal += 25;
 		EngineHost.Run(1f);

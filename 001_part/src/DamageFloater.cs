@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Floating damage text: drifts up toward a point 300 units above its start and fades during the
-/// last quarter of its duration.
+/// Floating damage text: drifts up toward a point 300 units above its start, fades during the
+/// last quarter of its duration and is destroyed at its end.
 /// </summary>
 public class DamageFloater : MonoBehaviour
 {
@@ -29,6 +29,10 @@ public class DamageFloater : MonoBehaviour
         {
             float newAlpha = Mathf.Lerp(label.alpha, 0f, Time.deltaTime * 10f);
             label.alpha = newAlpha;
+        }
+        if (t > duration)
+        {
+            Destroy(gameObject);
         }
     }
 }
