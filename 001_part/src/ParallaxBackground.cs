@@ -158,12 +158,12 @@ public class ParallaxBackground : BasicBackground
                 if(newPos.x < oldPos.x)
                 {
                     xVelocity += Time.deltaTime;
-                    xVelocity = Mathf.Max(xVelocity, -xVelocityMax);
+                    xVelocity = Mathf.Min(xVelocity, xVelocityMax);
                 }
                 else if(newPos.x > oldPos.x)
                 {
                     xVelocity -= Time.deltaTime;
-                    xVelocity = Mathf.Min(xVelocity, xVelocityMax);
+                    xVelocity = Mathf.Max(xVelocity, -xVelocityMax);
                 }
                 else
                 {
@@ -173,12 +173,12 @@ public class ParallaxBackground : BasicBackground
                 if(newPos.y < oldPos.y)
                 {
                     yVelocity += Time.deltaTime;
-                    yVelocity = Mathf.Max(yVelocity, -yVelocityMax);
+                    yVelocity = Mathf.Min(yVelocity, yVelocityMax);
                 }
                 else if(newPos.y > oldPos.y)
                 {
                     yVelocity -= Time.deltaTime;
-                    yVelocity = Mathf.Min(yVelocity, yVelocityMax);
+                    yVelocity = Mathf.Max(yVelocity, -yVelocityMax);
                 }
                 else
                 {
@@ -198,6 +198,15 @@ public class ParallaxBackground : BasicBackground
             else if(xAdjust >= xMin && xVelocity < 0)
             {
                 xAdjust = Mathf.Round(Mathf.Max(xAdjust + xVelocity, xMin) * 100) / 100;
+            }
+            
+            if(yAdjust <= yMax && yVelocity > 0)
+            {
+                yAdjust = Mathf.Round(Mathf.Min(yAdjust + yVelocity, yMax) * 100) / 100;
+            }
+            else if(yAdjust >= yMin && yVelocity < 0)
+            {
+                yAdjust = Mathf.Round(Mathf.Max(yAdjust + yVelocity, yMin) * 100) / 100;
             }
         }
 
