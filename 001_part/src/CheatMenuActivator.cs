@@ -16,8 +16,8 @@ public class CheatMenuActivator : MonoBehaviour {
 	}
 	
 	//need to detect hold input
-	void OnPress() {
-		isPressed = true;
+	void OnPress(bool pressed) {
+		isPressed = pressed;
 	}
 	
 	// Update is called once per frame
