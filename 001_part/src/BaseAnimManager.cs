@@ -244,8 +244,7 @@ public class BaseAnimManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Waits 0.3 s, then moves 30 units along x and 21 along y over 0.1 s, then returns over 0.1 s.
-	/// The return lerp starts at t=0.5, so it begins midway back. It ends snapped to zero rather
-	/// than originalPos.
+	/// It ends snapped to zero rather than originalPos.
 	/// </summary>
 	public IEnumerator KnockBack(Facing direction)
 	{
@@ -280,13 +279,13 @@ public class BaseAnimManager : MonoBehaviour {
 		//enemy forward
 		while(t < 0.5f) {
 			t += Time.deltaTime / duration;
-			boneAnimation.transform.localPosition = Vector3.Lerp(originalPos, destPos, t);
+			boneAnimation.transform.localPosition = Vector3.Lerp(originalPos, destPos, t * 2);
 			yield return 0;
 		}
 		//enemy back
 		while(t < 1f) {
 			t += Time.deltaTime / duration;
-			boneAnimation.transform.localPosition = Vector3.Lerp(destPos, originalPos, t);
+			boneAnimation.transform.localPosition = Vector3.Lerp(destPos, originalPos, t * 2 - 1);
 			yield return 0;
 		}
 		boneAnimation.transform.localPosition = Vector3.zero;
@@ -299,7 +298,7 @@ public class BaseAnimManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Stretches up to 100 units, narrows and fades over 0.5 s. When playForward is false, t starts
-	/// at duration, the loop is skipped, and the finish message is sent at once.
+	/// at duration and runs back to 0, so the unit reappears.
 	/// </summary>
 	IEnumerator Teleport(bool playForward) {
 		
@@ -315,7 +314,7 @@ public class BaseAnimManager : MonoBehaviour {
 		if(!playForward) {
 			t = duration;
 		}
-	    while(t < duration)
+	    while(playForward ? t < duration : t > 0f)
 	    {
 			// t/duration*2 saturates at half time, so the width reaches 0.01 after 0.25 s; Lerp
 			// clamps.
@@ -423,9 +422,7 @@ public class BaseAnimManager : MonoBehaviour {
 		
 		playingDeathAnim = true;
 		float t = 0f;
-	    // This waits clip.length divided by frameRate seconds, not the clip length itself. The
-	    // same pattern is used in Blight, Poison, Capture and Freeze.
-	    while(t < deathFireAnim.animation.clip.length / deathFireAnim.animation.clip.frameRate)
+	    while(t < deathFireAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -446,7 +443,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathBlightAnim.animation.clip.length / deathBlightAnim.animation.clip.frameRate)
+	    while(t < deathBlightAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -468,7 +465,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathPoisonAnim.animation.clip.length / deathPoisonAnim.animation.clip.frameRate)
+	    while(t < deathPoisonAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -490,7 +487,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathCaptureAnim.animation.clip.length / deathCaptureAnim.animation.clip.frameRate)
+	    while(t < deathCaptureAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
@@ -556,7 +553,7 @@ public class BaseAnimManager : MonoBehaviour {
 		playingDeathAnim = true;
 		
 		float t = 0f;
-	    while(t < deathIceAnim.animation.clip.length / deathIceAnim.animation.clip.frameRate)
+	    while(t < deathIceAnim.animation.clip.length)
 	    {
 			t += Time.deltaTime;
 	        yield return null;
