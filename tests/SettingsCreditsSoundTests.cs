@@ -185,6 +185,9 @@ public class SettingsCreditsSoundTests
 		Assert.Contains(("Play_AmbientGrass", audio), AkSoundEngine.PostedEvents);
 		Assert.Contains(("Play_MusicGrassExplore", audio), AkSoundEngine.PostedEvents);
 		Assert.Equal(50f, AkSoundEngine.RTPCValues["MusicVolume"]);
+		// The effects are on, so the sound engine is never told to mute them.
+		Assert.True(AudioManager.SFXOn);
+		Assert.DoesNotContain("Mute_SFX", Posted());
 
 		// The player clicks the nearest enemy until one is dead and none is alert: the hero walks up and fights.
 		MapInstance map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();

@@ -121,8 +121,10 @@ public class AudioManager : MonoBehaviour
         SetSFXVolume(sfxVolume);
         SetMusicVolume(musicVolume);
 
-        // Posted directly rather than through SFXOn, so the sfxOn flag keeps the value set above.
-        AkSoundEngine.PostEvent("Mute_SFX", instance.gameObject);
+        // Posted directly rather than through SFXOn, so the sfxOn flag keeps the value set above;
+        // only when that value is off, so SFX left on are heard.
+        if(!sfxOn)
+            AkSoundEngine.PostEvent("Mute_SFX", instance.gameObject);
 
     }
 
