@@ -140,6 +140,19 @@ public class SettingsCreditsSoundTests
 		Assert.True(hero.isDead);
 		Assert.Contains("Play_DeathNormal", Posted());
 		NoErrors();
+
+		// With the save folder gone the reset still clears the prefs and reloads.
+		Scenes.Open("level");
+		EngineHost.Run(1f);
+		Directory.Delete(saves, true);
+		PlayerPrefs.SetInt("leaderboard_distance", 4);
+		EngineHost.Click(UI("Camera/Anchor (Top Right)/Options Panel/Settings Button"));
+		EngineHost.Click(UI(Window + "/Buttons/Delete Save Button"));
+		EngineHost.Click(UI(Window + "/Reset Question/Yes"));
+		Assert.False(PlayerPrefs.HasKey("leaderboard_distance"));
+		EngineHost.Step();
+		Assert.Contains("loadscreen", EngineHost.LoadedScenes);
+		NoErrors();
 	}
 
 	[Fact]

@@ -139,8 +139,9 @@ public class SettingsPanelHandler : MonoBehaviour
 		questionPanel.SetActive(false);
 		UIRootManager.CoverUIOpen = false;
 		// Deletes every file in the save folder, then all PlayerPrefs, then reloads from the load
-		// screen; a missing folder makes GetFiles throw before any prefs are cleared.
-		string[] files = Directory.GetFiles(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/Shattered Planet");
+		// screen; a missing folder has no files to delete.
+		string folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments) + "/Shattered Planet";
+		string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
 		foreach (string path in files)
 		{
 			File.Delete(path);
