@@ -280,13 +280,13 @@ public class SceneLoader : MonoBehaviour
 			if (missionInfo.missionType == MissionType.DailyChallenge)
 			{
 				// A daily challenge uses a stored seed so every player gets the same maps that
-				// day. If none is stored, the seed comes from today's date, so everyone still
+				// day. If none is stored, the seed comes from today's UTC date, so everyone still
 				// shares it. Adding levelDepth gives each depth its own map. For example, seed
 				// 5000 at depth 3 gives Rnd seed 5003.
 				int tempDC = bootSaveData.dailyChallengeSeed;
 				if (tempDC == 0)
 				{
-					var today = DateTime.Today;
+					var today = DateTime.UtcNow.Date;
 					 // Math.Abs throws OverflowException if the cast value is int.MinValue.
 					 tempDC = Math.Abs((int)today.ToFileTime());
 				}
