@@ -195,7 +195,10 @@ public class HubShopTests
 
 		Transform carousel = panel.cloneCarousel.transform;
 		EngineHost.Click(carousel.Find("Clone Robot(Clone)").gameObject);
+		// A move asked for while the carousel still turns is ignored: the clicked clone ends selected.
+		panel.cloneCarousel.MoveCarouselToCloneIndex(0);
 		EngineHost.Run(1f);
+		Assert.True(EngineHost.ErrorCount == 0, Errors());
 		Assert.Equal(CloneState.Locked, panel.cloneCarousel.CurrentClone.state);
 		Assert.False(panel.goButton.activeSelf);
 		EngineHost.Click(panel.goButton);

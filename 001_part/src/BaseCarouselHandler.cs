@@ -73,6 +73,8 @@ public class BaseCarouselHandler : MonoBehaviour {
 	
 	public void MoveCarouselToCloneIndex(int cloneIndex) {
 		
+		if(isMoving) return;
+		
 		int index = clones[cloneIndex].index;
 		
 		int amount = CurrentClone.index-index;
@@ -123,7 +125,7 @@ public class BaseCarouselHandler : MonoBehaviour {
 				this.clones[j].StopAllCoroutines();
 				this.clones[j].isLerping = false;
 				
-				if(j + offset + baseUnit*i < spots.Count && j + offset + baseUnit*i >= 0 && j + offset + baseUnit*i - baseUnit < spots.Count && j + offset + baseUnit*i - baseUnit > 0) {
+				if(j + offset + baseUnit*i < spots.Count && j + offset + baseUnit*i >= 0 && j + offset + baseUnit*i - baseUnit < spots.Count && j + offset + baseUnit*i - baseUnit >= 0) {
 					StartCoroutine(clones[j].LerpToTarget( spots[j + offset + baseUnit*i - baseUnit], spots[j + offset + baseUnit*i], this.duration/Mathf.Abs(amount), j + offset + baseUnit*i ));
 				}
 				

@@ -21,7 +21,7 @@ public class CloneCarouselHandler : BaseCarouselHandler {
 			
 			// Indexes beyond the last spot use the last spot; negative ones use spot 0.
 			if(offset + i >= spots.Count) {
-				clones[i].Initialize(spots[offset + spots.Count - 1], offset + spots.Count-1);
+				clones[i].Initialize(spots[spots.Count - 1], spots.Count-1);
 			}
 			
 			else if(offset + i < 0) {
