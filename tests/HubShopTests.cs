@@ -203,6 +203,10 @@ public class HubShopTests
 		Assert.False(panel.goButton.activeSelf);
 		EngineHost.Click(panel.goButton);
 		Assert.Equal("Renegade", hero.classData.name);
+		// Dragging on past the last clone leaves it selected.
+		carousel.Find("Clone Robot(Clone)").gameObject.SendMessage("OnDrag", new Vector2(-5f, 0f));
+		EngineHost.Run(1f);
+		Assert.Equal(CloneState.Locked, panel.cloneCarousel.CurrentClone.state);
 
 		EngineHost.Click(carousel.Find("Clone Exile(Clone)").gameObject);
 		EngineHost.Run(1f);

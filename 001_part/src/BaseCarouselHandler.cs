@@ -55,8 +55,9 @@ public class BaseCarouselHandler : MonoBehaviour {
 		
 		if(isMoving) return;
 		
-		// A right move is allowed only while clones[0] stays at spot 0 or above.
-		if(offset - 1 >= 0) {
+		// A right move is allowed only while clones[0] stays at spot 0 or above and the last clone
+		// at spot 4 or above, so a clone stays selected.
+		if(offset - 1 >= 0 && offset - 1 + clones.Count - 1 >= 4) {
 			StartCoroutine("MoveCarousel", -1);
 		}
 	}
