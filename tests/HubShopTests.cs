@@ -195,13 +195,20 @@ public class HubShopTests
 
 		Transform carousel = panel.cloneCarousel.transform;
 		EngineHost.Click(carousel.Find("Clone Robot(Clone)").gameObject);
+		// A move asked for while the carousel still turns is ignored: the clicked clone ends selected.
+		panel.cloneCarousel.MoveCarouselToCloneIndex(0);
 		EngineHost.Run(1f);
+		Assert.True(EngineHost.ErrorCount == 0, Errors());
 		Assert.Equal(CloneState.Locked, panel.cloneCarousel.CurrentClone.state);
 		// Its flat sprite moves to the front in its own white; only the alpha changes.
 		Assert.Equal(new Color(1, 1, 1, 1), carousel.Find("Clone Robot(Clone)/CloneSprite").GetComponent<UISprite>().color);
 		Assert.False(panel.goButton.activeSelf);
 		EngineHost.Click(panel.goButton);
 		Assert.Equal("Renegade", hero.classData.name);
+		// Dragging on past the last clone leaves it selected.
+		carousel.Find("Clone Robot(Clone)").gameObject.SendMessage("OnDrag", new Vector2(-5f, 0f));
+		EngineHost.Run(1f);
+		Assert.Equal(CloneState.Locked, panel.cloneCarousel.CurrentClone.state);
 
 		EngineHost.Click(carousel.Find("Clone Exile(Clone)").gameObject);
 		EngineHost.Run(1f);

@@ -140,6 +140,19 @@ public class SettingsCreditsSoundTests
 		Assert.True(hero.isDead);
 		Assert.Contains("Play_DeathNormal", Posted());
 		NoErrors();
+
+		// With the save folder gone the reset still clears the prefs and reloads.
+		Scenes.Open("level");
+		EngineHost.Run(1f);
+		Directory.Delete(saves, true);
+		PlayerPrefs.SetInt("leaderboard_distance", 4);
+		EngineHost.Click(UI("Camera/Anchor (Top Right)/Options Panel/Settings Button"));
+		EngineHost.Click(UI(Window + "/Buttons/Delete Save Button"));
+		EngineHost.Click(UI(Window + "/Reset Question/Yes"));
+		Assert.False(PlayerPrefs.HasKey("leaderboard_distance"));
+		EngineHost.Step();
+		Assert.Contains("loadscreen", EngineHost.LoadedScenes);
+		NoErrors();
 	}
 
 	[Fact]
@@ -185,6 +198,9 @@ public class SettingsCreditsSoundTests
 		Assert.Contains(("Play_AmbientGrass", audio), AkSoundEngine.PostedEvents);
 		Assert.Contains(("Play_MusicGrassExplore", audio), AkSoundEngine.PostedEvents);
 		Assert.Equal(50f, AkSoundEngine.RTPCValues["MusicVolume"]);
+		// The effects are on, so the sound engine is never told to mute them.
+		Assert.True(AudioManager.SFXOn);
+		Assert.DoesNotContain("Mute_SFX", Posted());
 
 		// The player clicks the nearest enemy until one is dead and none is alert: the hero walks up and fights.
 		MapInstance map = GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>();

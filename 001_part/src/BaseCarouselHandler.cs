@@ -55,8 +55,9 @@ public class BaseCarouselHandler : MonoBehaviour {
 		
 		if(isMoving) return;
 		
-		// A right move is allowed only while clones[0] stays at spot 0 or above.
-		if(offset - 1 >= 0) {
+		// A right move is allowed only while clones[0] stays at spot 0 or above and the last clone
+		// at spot 4 or above, so a clone stays selected.
+		if(offset - 1 >= 0 && offset - 1 + clones.Count - 1 >= 4) {
 			StartCoroutine("MoveCarousel", -1);
 		}
 	}
@@ -72,6 +73,8 @@ public class BaseCarouselHandler : MonoBehaviour {
 	}
 	
 	public void MoveCarouselToCloneIndex(int cloneIndex) {
+		
+		if(isMoving) return;
 		
 		int index = clones[cloneIndex].index;
 		
@@ -123,7 +126,7 @@ public class BaseCarouselHandler : MonoBehaviour {
 				this.clones[j].StopAllCoroutines();
 				this.clones[j].isLerping = false;
 				
-				if(j + offset + baseUnit*i < spots.Count && j + offset + baseUnit*i >= 0 && j + offset + baseUnit*i - baseUnit < spots.Count && j + offset + baseUnit*i - baseUnit > 0) {
+				if(j + offset + baseUnit*i < spots.Count && j + offset + baseUnit*i >= 0 && j + offset + baseUnit*i - baseUnit < spots.Count && j + offset + baseUnit*i - baseUnit >= 0) {
 					StartCoroutine(clones[j].LerpToTarget( spots[j + offset + baseUnit*i - baseUnit], spots[j + offset + baseUnit*i], this.duration/Mathf.Abs(amount), j + offset + baseUnit*i ));
 				}
 				
