@@ -641,6 +641,7 @@ public class ShopPanelManager : MonoBehaviour {
                 }
             } else {
                 switch (rewardItem.itemData.itemType) {
+                    case ItemType.Potion:
                     case ItemType.Throwable:
                         DataLogManager.DiscoverConsumable(rewardItem.itemData.refID);
                         break;
@@ -731,6 +732,7 @@ public class ShopPanelManager : MonoBehaviour {
                     }
                 } else {
                     switch (normalItem.itemData.itemType) {
+                        case ItemType.Potion:
                         case ItemType.Throwable:
                             DataLogManager.DiscoverConsumable(normalItem.itemData.refID);
                             break;
@@ -770,6 +772,7 @@ public class ShopPanelManager : MonoBehaviour {
                     // These skip the collect animation and refresh the hero directly.
                     itemGraphicID = hero.AddToInventory(normalItem, true);
                     switch (normalItem.itemData.itemType) {
+                        case ItemType.Potion:
                         case ItemType.Throwable:
                             DataLogManager.DiscoverConsumable(normalItem.itemData.refID);
                             break;
@@ -923,6 +926,7 @@ public class ShopPanelManager : MonoBehaviour {
                 } else {
                     itemGraphicID = hero.AddToInventory(mysteryItem, true);
                     switch (mysteryItem.itemData.itemType) {
+                        case ItemType.Potion:
                         case ItemType.Throwable:
                             DataLogManager.DiscoverConsumable(mysteryItem.itemData.refID);
                             break;
