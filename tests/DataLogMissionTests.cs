@@ -199,11 +199,11 @@ public class DataLogMissionTests
 		Assert.True(card.dailyChallengeStatusLabel.gameObject.activeSelf);
 	}
 
-	/// <summary>A run of the mission saved at its last depth (10), the level opened and its first banner closed.</summary>
-	static HeroInstance OpenLastLevel(string missionIndex)
+	/// <summary>A run of the mission saved at a depth (by default its last, 10), the level opened and its first banner closed.</summary>
+	static HeroInstance OpenLastLevel(string missionIndex, int depth = 10)
 	{
 		string saves = BootedHome(missionIndex, DateTime.Today.ToString(), 1);
-		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 10, health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
+		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : " + depth + ", health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		ClickBanner("Continue");
@@ -248,6 +248,22 @@ public class DataLogMissionTests
 		Assert.Equal(new[] { "level", "hubloadscreen" }, EngineHost.LoadedScenes.GetRange(0, 2));
 		Assert.Equal("item_grenade", hero.inventory[0].itemData.refID);
 		Assert.Equal(0, hero.levelDepth);
+		NoErrors();
+
+		// A daily whose last level is 5, cleared: the kit it shows is the kit the hero gets.
+		hero = OpenLastLevel("Mission_Daily", 5);
+		MissionSelectorManager.currentMissionInfo.finalLevel = 5;
+		GameObject.FindGameObjectWithTag("SceneLoader").GetComponent<SceneLoader>().FinalLevel = 5;
+		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(hero.gameObject);
+		EngineHost.Run(3f);
+		panel = GameObject.Find("Daily Challenge Complete").GetComponent<DailyChallengeCompleteHandler>();
+		Assert.Equal("Daily Challenge Complete", panel.titleLabel.text);
+		Assert.True(panel.itemRewardObject.activeSelf);
+		EngineHost.Click(panel.returnButton);
+		EngineHost.Step();
+		Assert.NotNull(hero.weapon.itemData);
+		Assert.Same(panel.weapon.itemStack, hero.weapon);
+		Assert.Same(panel.item.itemStack, hero.inventory[0]);
 		NoErrors();
 	}
 

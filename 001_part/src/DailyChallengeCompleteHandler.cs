@@ -222,9 +222,9 @@ public class DailyChallengeCompleteHandler : MonoBehaviour
 		while (animatingTiles) {
 			yield return null;
 		}
-		// Depth above 10 shows the item panel and moves crystal and medal to alternate spots to
-		// make room.
-		if (heroInstance.levelDepth > 10) {
+		// Depth above finalLevel (a clear, as in EndLevel) shows the item panel and moves crystal
+		// and medal to alternate spots to make room.
+		if (heroInstance.levelDepth > MissionSelectorManager.currentMissionInfo.finalLevel) {
 			crystalRewardObject.transform.localPosition = crystalAltPosObject.transform.localPosition;
 			medallionObject.transform.localPosition 	= medallionAltPosObject.transform.localPosition;
 			BootSaveData savedData = new BootSaveData();
