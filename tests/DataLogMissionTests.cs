@@ -69,6 +69,12 @@ public class DataLogMissionTests
 		// A hub feature of the scene, kept off until research switches it on.
 		PlaceableToggler inventor = new GameObject("Inventor").AddComponent<PlaceableToggler>();
 		inventor.refID = "hub_inventor";
+		// A click on the log while the hero arrives (turns locked) leaves it shut, its grey background off.
+		EngineHost.Step();
+		EngineHost.Click(GameObject.Find("DataLog Icon"));
+		DataLogUI log = GameObject.Find("DataLogUI").GetComponent<DataLogUI>();
+		Assert.False(log.dataLogWindow.activeSelf);
+		Assert.False(log.greyBackground.activeSelf);
 		EngineHost.Run(1f);
 
 		// The lists come from the assets; the level's theme was discovered on arrival, beside the
@@ -115,7 +121,7 @@ public class DataLogMissionTests
 
 		// The player opens the log and the enemies tab: the first enemy is shown and marked viewed.
 		EngineHost.Click(GameObject.Find("DataLog Icon"));
-		DataLogUI log = GameObject.Find("DataLogUI").GetComponent<DataLogUI>();
+		Assert.True(log.dataLogWindow.activeSelf);
 		EngineHost.Click(log.tabList[1]);
 		EngineHost.Step();
 		Assert.Equal(DataLogManager.enemyList.Count, log.targetGrid.transform.childCount);

@@ -218,9 +218,11 @@ public class DataLogUI : MonoBehaviour {
 				languageChanged = false;
 			}
 
-			// While the hero's turn is locked the method returns after CoverUIOpen is set and the
-			// grey background is on, but before dataLogWindow is shown.
+			// While the hero's turn is locked the window stays shut, so CoverUIOpen and the grey
+			// background are set back before returning.
 			if (GameObject.FindGameObjectWithTag ("Hero").GetComponent<HeroInstance> ().turnHandler.lockTurn) {
+				UIRootManager.CoverUIOpen = false;
+				greyBackground.SetActive(false);
 				return;
 			}
 			timeDataLogOpened = Time.time;
