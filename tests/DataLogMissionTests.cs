@@ -305,6 +305,14 @@ public class DataLogMissionTests
 		EngineHost.Click(panel.transform.Find("OK").gameObject);
 		Assert.False(panel.activeSelf);
 		Assert.Equal(1, receiver.calls);
+
+		// The next present is crystals only: the juice is no longer shown, before or after opening.
+		panel.GetComponent<DailyRewardPanelHandler>().Initialize(10, null, receiver.gameObject, "OnRewardTaken");
+		Assert.False(panel.transform.Find("Item").gameObject.activeSelf);
+		EngineHost.Click(panel.transform.Find("Open").gameObject);
+		EngineHost.Run(2f);
+		Assert.False(panel.transform.Find("Item").gameObject.activeSelf);
+		Assert.True(panel.transform.Find("Crystals").gameObject.activeSelf);
 		NoErrors();
 	}
 }

@@ -29,8 +29,8 @@ public class DailyRewardPanelHandler : MonoBehaviour
 	private Vector3 starburstScale = new Vector3(0.75f, 0.75f, 0.75f);
 	
 	/// <summary>
-	/// Item may be null; then only crystals show, centered with their slide tween disabled. With an
-	/// item the crystals sit at x -100 beside it.
+	/// Item may be null; then only crystals show (the item parent is hidden), centered with their
+	/// slide tween disabled. With an item the crystals sit at x -100 beside it.
 	/// </summary>
 	public void Initialize(int crystalAmount, ItemInstance item, GameObject callbackObj, string callbackFunction) {
 		gameObject.SetActive(true);
@@ -44,6 +44,7 @@ public class DailyRewardPanelHandler : MonoBehaviour
 		presentArrivalAlpha.GetComponent<UILabel>().text = Localization.instance.Get("dailyreward_arrive");
 		nextPresentAlpha.GetComponent<UILabel>().text = Localization.instance.Get("dailyreward_nextpresent");
 		if (item != null){
+			itemParent.gameObject.SetActive(true);
 			if (itemSprite == null) {itemSprite = itemParent.GetComponentInChildren<tk2dSprite>();}
 			itemSprite.SetSprite(item.itemData.spriteName);
 			if (itemLabel == null) {itemLabel = itemParent.GetComponentInChildren<UILabel>();}
@@ -52,6 +53,7 @@ public class DailyRewardPanelHandler : MonoBehaviour
 			showItemReward = true;
 		} else {
 			showItemReward = false;
+			itemParent.gameObject.SetActive(false);
 			crystalParent.GetComponent<TweenPosition>().enabled = false;
 			crystalParent.transform.localPosition = new Vector3(0, 0, crystalParent.transform.localPosition.z);
 		}
