@@ -82,6 +82,9 @@ public class DailyRewardPanelHandler : MonoBehaviour
 	private IEnumerator PlayAnimation() {
 		SmoothMoves.BoneAnimation crystalBoneAnim = null;
 		SmoothMoves.BoneAnimation itemBoneAnim = null;
+		// The last present's starbursts are dropped before new ones are made.
+		if (crystalStarburst != null) {Destroy(crystalStarburst);}
+		if (itemStarburst != null) {Destroy(itemStarburst);}
 		crystalStarburst = Instantiate(starburstPrefab) as GameObject;
 		crystalStarburst.transform.parent = crystalParent;
 		crystalStarburst.GetComponent<SmoothMoves.BoneAnimation>().SetMeshColor(new Color32(1, 1, 1, 0));
