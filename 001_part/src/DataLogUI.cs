@@ -364,8 +364,13 @@ public class DataLogUI : MonoBehaviour {
 			newDataDiscoveredAni.SendMessage("StartAnimation", SendMessageOptions.DontRequireReceiver);
 
 			// newlyDiscovered marks the entry as still unseen. It becomes discovered, and the data
-			// log is saved, only when the player clicks the entry in IconClicked.
+			// log is saved, when the player clicks the entry in IconClicked; on the hub map the log
+			// is also saved here, beside the crystals saved above.
 			chosenEntry.status = DataLogEntry.DataEntryStatus.newlyDiscovered;
+			if (s.HUBMap)
+			{
+				DataLogManager.SaveDataLog();
+			}
 		}
 
 
