@@ -74,6 +74,7 @@ public class NewDataEntryBannerAnimation : MonoBehaviour {
                 if (showCrabKilledMessage)
                 {
                     TutorialManagerLogic.ShowTutorialMessage("TutorialLevel_Crablet_Killed");
+                    showCrabKilledMessage = false;
                 }
                 if (rewardObject != null)
                 {
