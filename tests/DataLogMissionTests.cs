@@ -69,6 +69,12 @@ public class DataLogMissionTests
 		// A hub feature of the scene, kept off until research switches it on.
 		PlaceableToggler inventor = new GameObject("Inventor").AddComponent<PlaceableToggler>();
 		inventor.refID = "hub_inventor";
+		// A click on the log while the hero arrives (turns locked) leaves it shut, its grey background off.
+		EngineHost.Step();
+		EngineHost.Click(GameObject.Find("DataLog Icon"));
+		DataLogUI log = GameObject.Find("DataLogUI").GetComponent<DataLogUI>();
+		Assert.False(log.dataLogWindow.activeSelf);
+		Assert.False(log.greyBackground.activeSelf);
 		EngineHost.Run(1f);
 
 		// The lists come from the assets; the level's theme was discovered on arrival, beside the
@@ -115,7 +121,7 @@ public class DataLogMissionTests
 
 		// The player opens the log and the enemies tab: the first enemy is shown and marked viewed.
 		EngineHost.Click(GameObject.Find("DataLog Icon"));
-		DataLogUI log = GameObject.Find("DataLogUI").GetComponent<DataLogUI>();
+		Assert.True(log.dataLogWindow.activeSelf);
 		EngineHost.Click(log.tabList[1]);
 		EngineHost.Step();
 		Assert.Equal(DataLogManager.enemyList.Count, log.targetGrid.transform.childCount);
@@ -199,11 +205,11 @@ public class DataLogMissionTests
 		Assert.True(card.dailyChallengeStatusLabel.gameObject.activeSelf);
 	}
 
-	/// <summary>A run of the mission saved at its last depth (10), the level opened and its first banner closed.</summary>
-	static HeroInstance OpenLastLevel(string missionIndex)
+	/// <summary>A run of the mission saved at a depth (by default its last, 10), the level opened and its first banner closed.</summary>
+	static HeroInstance OpenLastLevel(string missionIndex, int depth = 10)
 	{
 		string saves = BootedHome(missionIndex, DateTime.Today.ToString(), 1);
-		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : 10, health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
+		File.WriteAllText(Path.Combine(saves, HeroInstance.heroSaveFileName), StringCipher.Encrypt("{hero : {skin : HeroRig, location : (0;0), levelDepth : " + depth + ", health : 80, totalTiles : 0, tempStrength : 0, tempWits : 0, tempFate : 0, buffs : [], inventory : [], discoveredItems : []}}", "elephant"));
 		Scenes.Open("level");
 		EngineHost.Run(1f);
 		ClickBanner("Continue");
@@ -249,6 +255,22 @@ public class DataLogMissionTests
 		Assert.Equal("item_grenade", hero.inventory[0].itemData.refID);
 		Assert.Equal(0, hero.levelDepth);
 		NoErrors();
+
+		// A daily whose last level is 5, cleared: the kit it shows is the kit the hero gets.
+		hero = OpenLastLevel("Mission_Daily", 5);
+		MissionSelectorManager.currentMissionInfo.finalLevel = 5;
+		GameObject.FindGameObjectWithTag("SceneLoader").GetComponent<SceneLoader>().FinalLevel = 5;
+		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(hero.gameObject);
+		EngineHost.Run(3f);
+		panel = GameObject.Find("Daily Challenge Complete").GetComponent<DailyChallengeCompleteHandler>();
+		Assert.Equal("Daily Challenge Complete", panel.titleLabel.text);
+		Assert.True(panel.itemRewardObject.activeSelf);
+		EngineHost.Click(panel.returnButton);
+		EngineHost.Step();
+		Assert.NotNull(hero.weapon.itemData);
+		Assert.Same(panel.weapon.itemStack, hero.weapon);
+		Assert.Same(panel.item.itemStack, hero.inventory[0]);
+		NoErrors();
 	}
 
 	/// <summary>Records the callback of the daily reward panel.</summary>
@@ -283,6 +305,14 @@ public class DataLogMissionTests
 		EngineHost.Click(panel.transform.Find("OK").gameObject);
 		Assert.False(panel.activeSelf);
 		Assert.Equal(1, receiver.calls);
+
+		// The next present is crystals only: the juice is no longer shown, before or after opening.
+		panel.GetComponent<DailyRewardPanelHandler>().Initialize(10, null, receiver.gameObject, "OnRewardTaken");
+		Assert.False(panel.transform.Find("Item").gameObject.activeSelf);
+		EngineHost.Click(panel.transform.Find("Open").gameObject);
+		EngineHost.Run(2f);
+		Assert.False(panel.transform.Find("Item").gameObject.activeSelf);
+		Assert.True(panel.transform.Find("Crystals").gameObject.activeSelf);
 		NoErrors();
 	}
 }

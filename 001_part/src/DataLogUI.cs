@@ -218,9 +218,11 @@ public class DataLogUI : MonoBehaviour {
 				languageChanged = false;
 			}
 
-			// While the hero's turn is locked the method returns after CoverUIOpen is set and the
-			// grey background is on, but before dataLogWindow is shown.
+			// While the hero's turn is locked the window stays shut, so CoverUIOpen and the grey
+			// background are set back before returning.
 			if (GameObject.FindGameObjectWithTag ("Hero").GetComponent<HeroInstance> ().turnHandler.lockTurn) {
+				UIRootManager.CoverUIOpen = false;
+				greyBackground.SetActive(false);
 				return;
 			}
 			timeDataLogOpened = Time.time;
@@ -362,8 +364,13 @@ public class DataLogUI : MonoBehaviour {
 			newDataDiscoveredAni.SendMessage("StartAnimation", SendMessageOptions.DontRequireReceiver);
 
 			// newlyDiscovered marks the entry as still unseen. It becomes discovered, and the data
-			// log is saved, only when the player clicks the entry in IconClicked.
+			// log is saved, when the player clicks the entry in IconClicked; on the hub map the log
+			// is also saved here, beside the crystals saved above.
 			chosenEntry.status = DataLogEntry.DataEntryStatus.newlyDiscovered;
+			if (s.HUBMap)
+			{
+				DataLogManager.SaveDataLog();
+			}
 		}
 
 
