@@ -67,13 +67,13 @@ public class HubTests
 		Assert.False(loader.missionSelectObject.activeSelf);
 		Assert.Equal(0, EngineHost.ErrorCount);
 
-		// The hero walks onto the teleporter: with no login recorded the daily is locked, the
+		// The hero walks onto the teleporter: with no login recorded the daily is not listed, the
 		// mission is offered, and its Go starts the run.
 		WalkUpTo<TeleportLogic>(hero, () => loader.missionSelectObject.activeSelf);
 		EngineHost.Run(0.5f);
 		Transform cards = loader.missionSelectObject.transform.Find("Window/Scroll/Grid");
 		Assert.Same(cards.GetChild(0).gameObject, cards.GetComponent<UICenterOnChild>().centeredObject);
-		Assert.False(cards.GetChild(1).GetComponent<MissionInfoLogic>().goButton.activeSelf);
+		Assert.Equal(1, cards.childCount);
 		EngineHost.Click(cards.GetChild(0).GetComponent<MissionInfoLogic>().goButton);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Count >= 3, 10f));
 		Assert.Equal(new[] { "hubscene", "loadscreen", "level" }, EngineHost.LoadedScenes);

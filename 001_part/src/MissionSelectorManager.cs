@@ -19,9 +19,7 @@ public class MissionSelectorManager : MonoBehaviour {
     public GameObject prevButton;
     public List<MissionInfo> missions = new List<MissionInfo>();
     /// <summary>
-    /// Moved by one on each next or previous click. Start compares it with -2, but this field
-    /// begins at 0 and only those clicks change it, so that skip depends on the click count rather
-    /// than on any mission.
+    /// Moved by one on each next or previous click.
     /// </summary>
     int index = 0;
     public GameObject MissionInfoPrefab;
@@ -57,8 +55,10 @@ public class MissionSelectorManager : MonoBehaviour {
             }
             else
             {
-                if(index == -2)
+                // A daily challenge marked -2 (a first-ever login) gets no card.
+                if(missions[i].index == -2)
                 {
+                    Destroy(go);
                     continue;
                 }
                 missionLogicList.Add(go);
