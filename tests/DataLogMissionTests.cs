@@ -261,8 +261,15 @@ public class DataLogMissionTests
 		MissionSelectorManager.currentMissionInfo.finalLevel = 5;
 		GameObject.FindGameObjectWithTag("SceneLoader").GetComponent<SceneLoader>().FinalLevel = 5;
 		GameObject.FindGameObjectWithTag("Map").GetComponent<MapInstance>().teleporter.GetComponent<TeleportLogic>().OnInteract(hero.gameObject);
-		EngineHost.Run(3f);
+		// Return clicked before the kit is shown waits for it: nothing is granted or loaded yet.
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("Daily Challenge Complete") != null, 5f));
 		panel = GameObject.Find("Daily Challenge Complete").GetComponent<DailyChallengeCompleteHandler>();
+		EngineHost.Step();
+		EngineHost.Click(panel.returnButton);
+		EngineHost.Step();
+		Assert.Equal(new[] { "level" }, EngineHost.LoadedScenes);
+		NoErrors();
+		EngineHost.Run(3f);
 		Assert.Equal("Daily Challenge Complete", panel.titleLabel.text);
 		Assert.True(panel.itemRewardObject.activeSelf);
 		EngineHost.Click(panel.returnButton);

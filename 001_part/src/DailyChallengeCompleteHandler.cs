@@ -349,10 +349,11 @@ public class DailyChallengeCompleteHandler : MonoBehaviour
 	
 	/// <summary>
 	/// On a clear, the hero's inventory is replaced by the three displayed rewards and saved before
-	/// the level resets to 0.
+	/// the level resets to 0; until they are displayed, Return does nothing.
 	/// </summary>
 	public void EndLevel() {
 		if (heroInstance.levelDepth > MissionSelectorManager.currentMissionInfo.finalLevel) {
+			if (!itemRewardObject.activeSelf) return;
 			heroInstance.inventory.Clear();
 			heroInstance.weapon = weapon.itemStack;
 			heroInstance.armor = armor.itemStack;
