@@ -54,8 +54,8 @@ public class HeroInstance : BaseCharacterInstance
     {
         get
         {
-            // Health at zero or below falls into "<10".
-            if (Health < 10)
+            // Health at zero or below falls into "<10", and so does 10, which "11-20" leaves out.
+            if (Health <= 10)
             {
                 return "<10";
             }
